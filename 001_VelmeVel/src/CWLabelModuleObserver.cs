@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using SDKTYPELIBLib;
 using System.Collections;
-using CWBASEINTERFACESLib;
 using ZenbeFen.JobManager;
 
 namespace VelmeVel

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 
-using CWSDK.CommonDTMModuleGUI;
 
 namespace ZenbeFen.SDKModule.SaveRestoreManager
 {

@@ -58,7 +58,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk
     {
       bool returnvalue = false;
       CWLabelModuleObserver observer=null;
-      observer = new CWLabelModuleObserver(enumSDKAccessType.enumSdkAccess_DTM, "GLOBAL", m_UnitEnumVariable , this, m_SDKVariableId, enumLabelModuleObserverType.enumLabelModuleObserver_Help);
+      observer = new CWLabelModuleObserver(enumSDKAccessType.enumSdkAccess_DTM, "GLOBAL", m_UnitEnumVariable , this, m_SDKVariableId, enumLabelModuleObserverType.EnumItemList);
       m_SDKVariableId=CWGuiControls.GenericControl.SDKComponentObserverDesc.GetNextId();
       returnvalue=m_ComponentManager.AddComponent(m_SDKVariableId.ToString(), observer);
       return returnvalue;

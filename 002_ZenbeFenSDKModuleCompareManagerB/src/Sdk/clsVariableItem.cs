@@ -236,7 +236,7 @@ enumSDKStdAttributeObserver.enum_StdAttributeLabel, enumSDKStdAttributeObserver.
                             // is raised from the label callback instead of here.
                             m_SDKVariableId = SDKComponentObserverDesc.GetNextId();
                             if (m_ComponentManager.AddComponent(m_SDKVariableId.ToString(), new CWLabelModuleObserver(enumSDKAccessType.enum_ReadSDKVariable, "GLOBAL", m_Id, this, m_SDKVariableId,
-                                            enumLabelModuleObserverType.enum_ItemArray
+                                            enumLabelModuleObserverType.EnumItemList
                                         )) == false) {
                                 // The finish event is raised here only when registration fails. On
                                 // success it comes from the label-module callback.

@@ -1,6 +1,5 @@
 using System;
 
-using CWBaseSDKControl;
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.General;
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Sdk;
 using SDKTYPELIBLib;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 
-using CWBaseSDKControl;
 
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Sdk;
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data;

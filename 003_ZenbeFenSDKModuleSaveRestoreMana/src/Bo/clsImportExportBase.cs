@@ -1,5 +1,4 @@
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data;
-using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Log;
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.General;
 using ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container;
 using System.Runtime.InteropServices;

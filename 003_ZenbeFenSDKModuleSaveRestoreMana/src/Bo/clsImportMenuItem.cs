@@ -1,7 +1,6 @@
 using SDKTYPELIBLib;
 using System.Runtime.InteropServices;
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.General;
-using ZenbeFen.SDKModule.SaveRestoreManager.GenericExceptions;
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml;
 
 namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo

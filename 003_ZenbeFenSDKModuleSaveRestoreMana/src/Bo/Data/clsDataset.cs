@@ -8,7 +8,7 @@ using System.Text;
 
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.General;
 using SDKTYPELIBLib;
-using VelmeVel.CWBaseSDKControl;
+using static VelmeVel.CWBaseSDKControl;
 
 namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data
 {

@@ -1,4 +1,3 @@
-using ZenbeFen.SDKModule.SaveRestoreManager.Ui.VariableController;
 using CWGuiControls.GenericControl;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,6 +1,5 @@
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data;
 using CWGuiControls.Classes;
-using CWGuiControls.CommonControls;
 using CWGuiControls.GenericControl;
 using System;
 using System.Windows.Forms;
@@ -390,7 +389,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display {
 				VAR.DisplayWizardStep1Save.ToString(),
 				m_ObserverCallbackHelper,
 				m_SDKVariableIdSave,
-				enumLabelModuleObserverType.OBSERVE_VARIABLE));
+				enumLabelModuleObserverType.Label));
 			// subscribe observer
 			m_SDKVariableIdRestore = SDKComponentObserverDesc.GetNextId();
 			this.ComponentManager.AddComponent(
@@ -401,7 +400,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display {
 				VAR.DisplayWizardStep1Restore.ToString(),
 				m_ObserverCallbackHelper,
 				m_SDKVariableIdRestore,
-				enumLabelModuleObserverType.OBSERVE_VARIABLE));
+				enumLabelModuleObserverType.Label));
 		}
 		#endregion
 		#region ***** event handler *****

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ZenbeFen.SDKModule.SaveRestoreManager.Resources;
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data;
 
 namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display

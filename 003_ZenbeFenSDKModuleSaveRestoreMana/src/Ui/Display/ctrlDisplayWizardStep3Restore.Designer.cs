@@ -8,7 +8,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
     {
 		#region Variables
 
-        private Container components;
+        private System.ComponentModel.Container components;
 
         private CWGuiControls.GenericControl.BaseLabel lblBackupInfo;
         private CWGuiControls.GenericControl.BaseLabel lblRestoreInfo;

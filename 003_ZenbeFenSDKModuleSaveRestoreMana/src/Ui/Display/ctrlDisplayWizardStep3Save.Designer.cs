@@ -10,7 +10,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
         #region Variables
 
         private CWGuiControls.GenericControl.BaseLabel lblBackupInfo;
-        private Container components;
+        private System.ComponentModel.Container components;
 
         #endregion Variables
 

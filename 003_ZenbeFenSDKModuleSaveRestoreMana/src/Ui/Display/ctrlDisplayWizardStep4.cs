@@ -6,10 +6,7 @@ using System.Windows.Forms;
 
 using SDKTYPELIBLib;
 
-using CWus.CWex;
-using CWus.CWSu;
 
-using CWSDK.CommonDTMModule;
 using CWGuiControls.GenericControl;
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data;
 

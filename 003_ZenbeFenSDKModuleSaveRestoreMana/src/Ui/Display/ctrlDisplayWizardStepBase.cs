@@ -1,6 +1,4 @@
 using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data;
-using ZenbeFen.SDKModule.SaveRestoreManager.Ui.VariableController;
-using CWGuiControls.CommonControls;
 using CWGuiControls.GenericControl;
 using System.ComponentModel;
 using System.Drawing;
