@@ -54,7 +54,7 @@ namespace Tests
 
             ctl.ComponentManager.AddComponent("rw", new CWControlObserver(enumSDKAccessType.SA_WRITE, "EmptyCalibration", label, true, true, value, true, true));
             ctl.ComponentManager.AddComponent("ro", new CWControlObserver(enumSDKAccessType.SA_WRITE, "MeasuredLevel", roLabel, true, true, roValue, true, true));
-            ctl.ComponentManager.AddComponent("iv", new CWControlObserver(enumSDKAccessType.SA_WRITE, "HiddenParameter", hiddenLabel));
+            ctl.ComponentManager.AddComponent("iv", new CWControlObserver(enumSDKAccessType.SA_WRITE, "SimulationValue", hiddenLabel));
 
             Assert.True(Support.Until(() => label.Text == "Empty calibration" && value.Text == "5" && roValue.Text == "1.25"));
             Assert.True(Support.Until(() => !roValue.Enabled && !roLabel.Enabled && !hiddenLabel.Visible));

@@ -165,6 +165,10 @@ namespace DeviceStandIn
                 else
                 {
                     entry.Type = Attribute(element, "type", "int");
+                    if (!s_Types.ContainsKey(entry.Type))
+                    {
+                        throw new InvalidDataException("Device model: unknown type " + entry.Type + " of " + entry.Name);
+                    }
                     entry.Unit = element.GetAttribute("unit");
                     entry.UnitVariable = (element.GetAttribute("unitVariable") != "") ? element.GetAttribute("unitVariable") : null;
                     entry.Format = element.GetAttribute("format");
@@ -243,7 +247,7 @@ namespace DeviceStandIn
                         // online values held back while offline are delivered now
                         foreach (Observation o in m_Observations.Values)
                         {
-                            if (o.Callback != null && o.Set == ONLINE && o.Attribute == (int)enumSDKStdAttributeObserver.enValue)
+                            if (o.Callback != null && o.Set == ONLINE && !o.Entry.Frame && o.Attribute == (int)enumSDKStdAttributeObserver.enValue)
                             {
                                 PostAttribute(o);
                             }
@@ -302,6 +306,9 @@ namespace DeviceStandIn
             }
         }
 
+        /// <summary>
+        /// Also ISDKDDInformation.DataPath.
+        /// </summary>
         public string DataPath
         {
             get
@@ -557,52 +564,23 @@ namespace DeviceStandIn
             return (item != null) ? LanguageText(item, null, m_Language) : "";
         }
 
-        private static Type ClrType(string type)
+        // model type -> CLR type and SDK data type
+        private static readonly Dictionary<string, KeyValuePair<Type, enumSDKVariableType>> s_Types = new Dictionary<string, KeyValuePair<Type, enumSDKVariableType>>
         {
-            switch (type)
-            {
-                case "float":
-                    return typeof(float);
-                case "double":
-                    return typeof(double);
-                case "string":
-                    return typeof(string);
-                case "bool":
-                    return typeof(bool);
-                default:
-                    return typeof(int);
-            }
-        }
-
-        private static enumSDKVariableType DataType(Entry entry)
-        {
-            if (entry.Kind != "variable")
-            {
-                return enumSDKVariableType.SDK_VARIABLE_TYPE_UNKNOWN;
-            }
-            switch (entry.Type)
-            {
-                case "float":
-                    return enumSDKVariableType.SDK_VARIABLE_TYPE_FLOAT;
-                case "double":
-                    return enumSDKVariableType.SDK_VARIABLE_TYPE_EDD_FLOAT;
-                case "enum":
-                    return enumSDKVariableType.SDK_VARIABLE_TYPE_ENUMERATED;
-                case "string":
-                    return enumSDKVariableType.SDK_VARIABLE_TYPE_VISIBLE_STRING;
-                case "bool":
-                    return enumSDKVariableType.SDK_VARIABLE_TYPE_BOOLEAN_T;
-                default:
-                    return enumSDKVariableType.SDK_VARIABLE_TYPE_INTEGER_S32;
-            }
-        }
+            { "float", new KeyValuePair<Type, enumSDKVariableType>(typeof(float), enumSDKVariableType.SDK_VARIABLE_TYPE_FLOAT) },
+            { "double", new KeyValuePair<Type, enumSDKVariableType>(typeof(double), enumSDKVariableType.SDK_VARIABLE_TYPE_EDD_FLOAT) },
+            { "int", new KeyValuePair<Type, enumSDKVariableType>(typeof(int), enumSDKVariableType.SDK_VARIABLE_TYPE_INTEGER_S32) },
+            { "enum", new KeyValuePair<Type, enumSDKVariableType>(typeof(int), enumSDKVariableType.SDK_VARIABLE_TYPE_ENUMERATED) },
+            { "string", new KeyValuePair<Type, enumSDKVariableType>(typeof(string), enumSDKVariableType.SDK_VARIABLE_TYPE_VISIBLE_STRING) },
+            { "bool", new KeyValuePair<Type, enumSDKVariableType>(typeof(bool), enumSDKVariableType.SDK_VARIABLE_TYPE_BOOLEAN_T) }
+        };
 
         /// <summary>
         /// The value in the variable's type; throws when it does not convert or is no enum item.
         /// </summary>
         private static object ConvertValue(Entry entry, object value)
         {
-            object result = Convert.ChangeType(value, ClrType(entry.Type), CultureInfo.InvariantCulture);
+            object result = Convert.ChangeType(value, s_Types[entry.Type].Key, CultureInfo.InvariantCulture);
             if (entry.Type == "enum" && Item(entry, result) == null)
             {
                 throw new FormatException(result + " is no item of " + entry.Name);
@@ -642,7 +620,7 @@ namespace DeviceStandIn
                 case enumSDKStdAttributeObserver.XPObvMenuObject:
                     return (entry.Kind == "menu") ? MenuArray(entry) : null;
                 case enumSDKStdAttributeObserver.enum_StdAttributeDataType:
-                    return (int)DataType(entry);
+                    return (int)((entry.Kind == "variable") ? s_Types[entry.Type].Value : enumSDKVariableType.SDK_VARIABLE_TYPE_UNKNOWN);
                 case enumSDKStdAttributeObserver.enum_StdAttributeUnitString:
                     return UnitOf(entry, set);
                 default:
@@ -1023,14 +1001,6 @@ namespace DeviceStandIn
         #endregion
 
         #region ISDKDDInformation2
-        string ISDKDDInformation.DataPath
-        {
-            get
-            {
-                return m_DataPath;
-            }
-        }
-
         public int DeviceVersion
         {
             get
