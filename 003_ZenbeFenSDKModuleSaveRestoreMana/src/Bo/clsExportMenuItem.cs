@@ -241,7 +241,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
                             // A fresh id is used because the previous observer was just removed
                             // under the old id.
                             m_SDKVariableId = CWGuiControls.GenericControl.SDKComponentObserverDesc.GetNextId();
-                            if (m_Export.SaveRestoreWizard.ComponentManager.AddComponent(m_SDKVariableId.ToString(), new CWLabelModuleObserver(enumSDKAccessType.SDK_CONSTRUCTOR_ACCESS, "GLOBAL", m_MenuItem.Id, this, m_SDKVariableId, new enumLabelModuleObserverType[] { enumLabelModuleObserverType.OF_MODULE_LABEL_READ })) == false)
+                            if (m_Export.SaveRestoreWizard.ComponentManager.AddComponent(m_SDKVariableId.ToString(), new CWLabelModuleObserver(enumSDKAccessType.SDK_CONSTRUCTOR_ACCESS, "GLOBAL", m_MenuItem.Id, this, m_SDKVariableId, new enumLabelModuleObserverType[] { enumLabelModuleObserverType.EnumItemList })) == false)
                             {
                                 if (OnMenuItemFinished != null)
                                     OnMenuItemFinished(this, false);
