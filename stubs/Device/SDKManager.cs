@@ -572,7 +572,7 @@ namespace DeviceStandIn
             { "int", new KeyValuePair<Type, enumSDKVariableType>(typeof(int), enumSDKVariableType.SDK_VARIABLE_TYPE_INTEGER_S32) },
             { "enum", new KeyValuePair<Type, enumSDKVariableType>(typeof(int), enumSDKVariableType.SDK_VARIABLE_TYPE_ENUMERATED) },
             { "string", new KeyValuePair<Type, enumSDKVariableType>(typeof(string), enumSDKVariableType.SDK_VARIABLE_TYPE_VISIBLE_STRING) },
-            { "bool", new KeyValuePair<Type, enumSDKVariableType>(typeof(bool), enumSDKVariableType.SDK_VARIABLE_TYPE_BOOLEAN_T) }
+            { "bool", new KeyValuePair<Type, enumSDKVariableType>(typeof(byte), enumSDKVariableType.SDK_VARIABLE_TYPE_BOOLEAN_T) }
         };
 
         /// <summary>
@@ -580,6 +580,11 @@ namespace DeviceStandIn
         /// </summary>
         private static object ConvertValue(Entry entry, object value)
         {
+            bool flag;
+            if (entry.Type == "bool" && value is string && bool.TryParse((string)value, out flag))
+            {
+                value = flag;
+            }
             object result = Convert.ChangeType(value, s_Types[entry.Type].Key, CultureInfo.InvariantCulture);
             if (entry.Type == "enum" && Item(entry, result) == null)
             {
