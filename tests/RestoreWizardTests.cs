@@ -1,0 +1,407 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using DeviceStandIn;
+using SDKTYPELIBLib;
+using VelmeVel.Wrappers;
+using Xunit;
+using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data;
+using ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml;
+using ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container;
+
+namespace Tests
+{
+    /// <summary>
+    /// The restore side of the Save/Restore wizard (003) in the host's window: the file checks of
+    /// step 2, data set and download mode of step 3, the summary and the warnings of step 4, and the
+    /// import (clsImport) writing the file's parameters and downloading them to the device.
+    /// </summary>
+    public class RestoreWizardTests
+    {
+        static readonly string[] s_Download = { "phys_tag_desc", "UnitsIndex", "EmptyCalibration", "FullCalibration", "OutputDamping", "FailsafeMode", "DisplayText", "DisplayLanguage" };
+
+        class Fragment : clsXmlItem
+        {
+            public Fragment(string strXml) { SetXmlFragment(strXml); }
+        }
+
+        static T Get<T>(object o, params string[] path)
+        {
+            foreach (string strField in path)
+            {
+                Type t = o.GetType();
+                while (t.GetField(strField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null)
+                    t = t.BaseType;
+                o = t.GetField(strField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+            }
+            return (T)o;
+        }
+
+        /// <summary>
+        /// The stand-in over the embedded device model with one text replaced.
+        /// </summary>
+        static SDKManager Model(string strFrom, string strTo)
+        {
+            string strModel;
+            using (StreamReader reader = new StreamReader(typeof(SDKManager).Assembly.GetManifestResourceStream("DeviceStandIn.DeviceModel.xml")))
+                strModel = reader.ReadToEnd();
+            Assert.Contains(strFrom, strModel);
+            string strFile = Path.Combine(Path.GetTempPath(), "restore-model-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(strFile, strModel.Replace(strFrom, strTo));
+            return new SDKManager(strFile);
+        }
+
+        /// <summary>
+        /// A .deh file written as the wizard's save writes it (003 clsDataWriter): the header of the
+        /// stand-in's device with the given revisions, the extra fragments, and the variables with
+        /// the stand-in's offline values.
+        /// </summary>
+        static string SaveFile(SDKManager manager, int iRev, int iRevComp, string[] variables, params clsXmlItem[] extra)
+        {
+            clsDataset dataset = new clsDataset();
+            dataset.SetDeviceInfo(manager);
+            dataset.SetDeviceRevision(iRev);
+            dataset.SetDeviceRevisionCompatible(iRevComp);
+            string strFile = Path.Combine(Path.GetTempPath(), "restore-" + Guid.NewGuid().ToString("N") + ".deh");
+            clsDataWriter writer = new clsDataWriter(strFile, false);
+            writer.StartXml();
+            writer.AddXmlMain(new clsXmlItemHeader(dataset));
+            foreach (clsXmlItem item in extra)
+                writer.AddXmlMain(item);
+            foreach (string strVariable in variables ?? s_Download)
+            {
+                object value = manager.GetValue(enumSDKAccessType.SA_WRITE, strVariable);
+                enumSDKVariableType type = value is string ? enumSDKVariableType.SDK_VARIABLE_TYPE_VISIBLE_STRING :
+                    value is float ? enumSDKVariableType.SDK_VARIABLE_TYPE_FLOAT : enumSDKVariableType.SDK_VARIABLE_TYPE_INTEGER_S32;
+                writer.AddXmlParameter(new clsXmlItemParameter(strVariable, strVariable, "", value, true, "", type, "en", null));
+            }
+            writer.StopXml();
+            Assert.True(writer.WriteToFile());
+            return strFile;
+        }
+
+        class Wizard
+        {
+            public SDKManager Manager;
+            public Form Form;
+            public ctrlSaveRestoreManagerWizard Control;
+            public clsDataset Dataset;
+            public List<int> Progress = new List<int>();
+
+            public Wizard(SDKManager manager, bool bOnline)
+            {
+                Manager = manager;
+                Form = Host.CreateWindow("saverestore", typeof(ctrlSaveRestoreManagerWizard), Manager, bOnline);
+                Form.Show();
+                foreach (Control c in Form.Controls)
+                    if (c is ctrlSaveRestoreManagerWizard)
+                        Control = (ctrlSaveRestoreManagerWizard)c;
+                Dataset = Get<clsDataset>(Control, "m_Dataset");
+                EventInfo progress = typeof(clsDataset).GetEvent("OnProgress", BindingFlags.NonPublic | BindingFlags.Instance);
+                progress.GetAddMethod(true).Invoke(Dataset, new object[] { Delegate.CreateDelegate(progress.EventHandlerType, this, "OnProgress") });
+                Assert.True(Support.Until(() => Button("btNext").Text == "Next >"));
+            }
+
+            public void OnProgress(object source, int iProgress)
+            {
+                lock (Progress)
+                    Progress.Add(iProgress);
+            }
+
+            public Button Button(string strName)
+            {
+                return Get<Button>(Control, strName);
+            }
+
+            public T Step<T>(string strStep, string strControl)
+            {
+                return Get<T>(Control, strStep, strControl);
+            }
+
+            public string Info
+            {
+                get { return Step<Label>("ctrlDisplayWizardStep4", "lblInfo").Text; }
+            }
+
+            public string Hint
+            {
+                get { return Step<Label>("ctrlDisplayWizardStep2Restore", "lblHint").Text; }
+            }
+
+            /// <summary>
+            /// Step 1: restore, with or without download; then Next.
+            /// </summary>
+            public void Restore(bool bDownload)
+            {
+                Step<CheckBox>("ctrlDisplayWizardStep1", "chkRestore").Checked = true;
+                Step<CheckBox>("ctrlDisplayWizardStep1", "chkRestoreUpload").Checked = bDownload;
+                Next();
+            }
+
+            /// <summary>
+            /// What the Load button's file dialog does with the chosen file.
+            /// </summary>
+            public void Load(string strFile)
+            {
+                Dataset.LoadFileName = strFile;
+                Support.Pump(20);
+            }
+
+            public void Next()
+            {
+                Assert.True(Button("btNext").Enabled);
+                Button("btNext").PerformClick();
+                Support.Pump(20);
+            }
+
+            /// <summary>
+            /// Restore from step 1 to step 4 with the file, then the Restore button.
+            /// </summary>
+            public void Run(string strFile, bool bDownload, enumSaveRestoreStatus enEnd)
+            {
+                Restore(bDownload);
+                Load(strFile);
+                Next();
+                Next();
+                Button("btRestore").PerformClick();
+                Assert.True(Support.Until(() => Dataset.SaveRestoreStatus == enEnd && Dataset.Progress == 100));
+            }
+
+            public enumSDKQueryDisconnectResult QueryDisconnect()
+            {
+                return ((ISDKModule)new CSDKModuleWrapper(Control, Control)).QueryDisconnect();
+            }
+
+            /// <summary>
+            /// The host's Connection menu.
+            /// </summary>
+            public void Connect(enumSDKConnectionState enState)
+            {
+                foreach (ToolStripItem item in ((ToolStripMenuItem)Form.MainMenuStrip.Items[0]).DropDownItems)
+                    if (item.Text == enState.ToString())
+                        item.PerformClick();
+                Support.Pump(20);
+            }
+
+            public object Offline(string strVariable)
+            {
+                return Manager.GetValue(enumSDKAccessType.SA_WRITE, strVariable);
+            }
+        }
+
+        #region jobs
+        [Fact]
+        public void S3_RestoreWithoutDownloadWritesTheFileIntoTheOfflineDataSet()
+        {
+            Wizard w = new Wizard(new SDKManager(null), false);
+            string strFile = SaveFile(w.Manager, 3, 3, null);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "UnitsIndex", 2);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "EmptyCalibration", 7.5f);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "DisplayText", "changed");
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "FailsafeMode", 2);
+
+            w.Restore(false);
+            Assert.False(w.Button("btNext").Enabled);
+            w.Load(strFile);
+            Label path = w.Step<Label>("ctrlDisplayWizardStep2Restore", "lblPath");
+            Assert.True(path.Visible && path.Text == strFile && w.Button("btNext").Enabled);
+            w.Next();
+
+            ComboBox dataSet = w.Step<ComboBox>("ctrlDisplayWizardStep3Restore", "cmbDatasetSelection");
+            Assert.True(Support.Until(() => dataSet.Text == "Customer data set" && dataSet.Items.Count == 2));
+            Assert.False(w.Step<Panel>("ctrlDisplayWizardStep3Restore", "panelDownloadMode").Visible);
+            w.Next();
+
+            string strSummary = w.Step<RichTextBox>("ctrlDisplayWizardStep4", "txtData").Text;
+            Assert.Equal("File and path\n" + strFile + "\nTarget data set\nCustomer data set\nDownload data to the device after loading\nNo\n", strSummary);
+            Assert.StartsWith("Please check the summary and start", w.Info);
+            w.Button("btRestore").PerformClick();
+            Assert.True(Support.Until(() => w.Dataset.SaveRestoreStatus == enumSaveRestoreStatus.ImportFinshedSuccessful));
+            Assert.Equal(100, w.Step<ProgressBar>("ctrlDisplayWizardStep4", "prgProgress").Value);
+            Assert.True(Support.Until(() => w.Step<Label>("ctrlDisplayWizardStep4", "lblActionInfo").Text == "The data has been restored."));
+            Assert.Equal(new object[] { "LT-101", 1, 5f, 4.5f, 2, 1, "Tank 1", 0 }, Array.ConvertAll(s_Download, w.Offline));
+            Assert.Equal(0, w.Offline("RestoringActive"));
+            w.Form.Close();
+        }
+
+        [Fact]
+        public void S3b_RestoreWithDownloadOnlineReachesTheDeviceAndConfirmsItsWarning()
+        {
+            Wizard w = new Wizard(new SDKManager(null), true);
+            string strFile = SaveFile(w.Manager, 3, 3, null);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "OutputDamping", 9);
+            w.Restore(true);
+            w.Load(strFile);
+            w.Next();
+            Assert.True(w.Step<Panel>("ctrlDisplayWizardStep3Restore", "panelDownloadMode").Visible);
+            RadioButton smooth = w.Step<RadioButton>("ctrlDisplayWizardStep3Restore", "rdDownloadMode0");
+            Assert.True(Support.Until(() => smooth.Checked && smooth.Text.StartsWith("Smooth") &&
+                w.Step<RadioButton>("ctrlDisplayWizardStep3Restore", "rdDownloadMode1").Text.StartsWith("Strict")));
+            w.Next();
+            Assert.Contains("Download mode\nSmooth: continue on errors, confirm warnings\n", w.Step<RichTextBox>("ctrlDisplayWizardStep4", "txtData").Text);
+            Assert.True(Support.Until(() => w.Info.StartsWith("The device is connected")));
+
+            w.Button("btRestore").PerformClick();
+            Assert.True(Support.Until(() => w.Dataset.SaveRestoreStatus == enumSaveRestoreStatus.ImportFinshedSuccessful));
+            foreach (string strVariable in s_Download)
+                Assert.Equal(w.Offline(strVariable), w.Manager.GetValue(enumSDKAccessType.SA_READ, strVariable));
+            Assert.Equal(2, w.Manager.GetValue(enumSDKAccessType.SA_READ, "OutputDamping"));
+            lock (w.Progress)
+                Assert.True(w.Progress.Exists(p => p > 65 && p < 95), string.Join(",", w.Progress));
+            Assert.Contains("MessageBox: Save/Restore: The data has been downloaded to the device.", w.Manager.Messages);
+
+            Button confirm = w.Button("btConfirm");
+            Assert.False(confirm.Visible);
+            w.Manager.SetValue(enumSDKAccessType.SA_READ, "LAST_UDL_STATUS", 5);
+            Assert.True(Support.Until(() => confirm.Visible && confirm.Enabled && confirm.Text == "Confirm"));
+            confirm.PerformClick();
+            Assert.False(confirm.Visible);
+            Assert.True(Support.Until(() => 5.Equals(w.Manager.GetValue(enumSDKAccessType.SA_READ, "PaPbPtaOpCode"))));
+            w.Form.Close();
+        }
+
+        [Fact]
+        public void S4_Step4WarnsWhenOfflineOrLockedAndForbidsDisconnectingDuringTheDownload()
+        {
+            Wizard w = new Wizard(new SDKManager(null), false);
+            w.Restore(true);
+            w.Load(SaveFile(w.Manager, 3, 3, null));
+            w.Next();
+            w.Next();
+            Button restore = w.Button("btRestore");
+            Assert.True(Support.Until(() => w.Info.StartsWith("The device is not connected")));
+            Assert.False(restore.Enabled);
+
+            w.Connect(enumSDKConnectionState.ONLINE);
+            Assert.True(Support.Until(() => w.Info.StartsWith("The device is connected") && restore.Enabled));
+            w.Manager.SetValue(enumSDKAccessType.SA_READ, "StatusLocking", 1);
+            Assert.True(Support.Until(() => w.Info.StartsWith("The device is locked") && !restore.Enabled));
+            w.Manager.SetValue(enumSDKAccessType.SA_READ, "StatusLocking", 4);
+            Assert.True(Support.Until(() => w.Info.StartsWith("The device is connected") && restore.Enabled));
+
+            Assert.Equal(enumSDKQueryDisconnectResult.sdkQueryDisconnectAllow, w.QueryDisconnect());
+            restore.PerformClick();
+            Assert.True(Support.Until(() => w.Dataset.UpdownloadActive));
+            Assert.Equal(enumSDKQueryDisconnectResult.sdkQueryDisconnectForbid, w.QueryDisconnect());
+            Assert.True(Support.Until(() => w.Dataset.SaveRestoreStatus == enumSaveRestoreStatus.ImportFinshedSuccessful));
+            Assert.Equal(enumSDKQueryDisconnectResult.sdkQueryDisconnectAllow, w.QueryDisconnect());
+            w.Form.Close();
+
+            // a device without a locking state: its state stays unknown
+            w = new Wizard(Model("<variable name=\"StatusLocking\"", "<variable name=\"NoStatusLocking\""), true);
+            w.Restore(true);
+            w.Load(SaveFile(w.Manager, 3, 3, null));
+            w.Next();
+            w.Next();
+            Assert.True(Support.Until(() => w.Info.StartsWith("The locking state of the device is not known")));
+            Assert.False(w.Button("btRestore").Enabled);
+            w.Form.Close();
+        }
+        #endregion
+
+        #region rules
+        [Fact]
+        public void FileChecksRunInOrderAndTheFirstFailureKeepsNextDisabled()
+        {
+            Wizard w = new Wizard(new SDKManager(null), false);
+            string strTooOld = SaveFile(w.Manager, 2, 1, null);
+            string strDamaged = Path.ChangeExtension(strTooOld, ".damaged.deh");
+            File.WriteAllBytes(strDamaged, Ionic.Zlib.ZlibStream.CompressString(
+                Ionic.Zlib.ZlibStream.UncompressString(File.ReadAllBytes(strTooOld)).Replace("Tank 1", "Tank 9")));
+            string strNoZlib = Path.ChangeExtension(strTooOld, ".text.deh");
+            File.WriteAllText(strNoZlib, "plain text, no zlib data");
+            string[][] cases =
+            {
+                new string[] { strNoZlib, "The file cannot be opened (no valid archive)" },
+                new string[] { strDamaged, "The file is damaged (checksum error)" },
+                new string[] { SaveFile(w.Manager, 3, 3, null, new Fragment("<Variable")), "The file is no valid device data file (XML error)" },
+                new string[] { strTooOld, "The file belongs to another device or to an incompatible device revision" },
+            };
+            w.Restore(false);
+            foreach (string[] c in cases)
+            {
+                w.Load(SaveFile(w.Manager, 3, 3, null));
+                Assert.True(w.Button("btNext").Enabled);
+                w.Load(c[0]);
+                Assert.StartsWith(c[1], w.Hint);
+                Assert.True(w.Step<Label>("ctrlDisplayWizardStep2Restore", "lblHint").Visible);
+                Assert.False(w.Step<Label>("ctrlDisplayWizardStep2Restore", "lblPath").Visible);
+                Assert.False(w.Button("btNext").Enabled);
+                Assert.Equal("", w.Dataset.LoadFileName);
+            }
+            w.Form.Close();
+        }
+
+        [Theory]
+        [InlineData(17, 3, 3, true)]
+        [InlineData(17, 4, 3, true)]    // a newer revision that this one can read
+        [InlineData(17, 2, 2, false)]   // older than the device's compatible revision
+        [InlineData(17, 4, 4, false)]   // needs at least revision 4
+        [InlineData(18, 3, 3, false)]   // another manufacturer
+        public void RevisionRangeAndDeviceDecideTheFileIsCompatible(int iManufacturer, int iRev, int iRevComp, bool bValid)
+        {
+            Wizard w = new Wizard(new SDKManager(null), false);
+            string strFile = SaveFile(iManufacturer == 17 ? w.Manager : Model("manufacturerId=\"17\"", "manufacturerId=\"18\""), iRev, iRevComp, null);
+            w.Restore(false);
+            w.Load(strFile);
+            Assert.Equal(bValid ? enumLoadFileValidationState.ValidFile : enumLoadFileValidationState.InvalidFileIncompatible, w.Dataset.LoadFileValidationState);
+            Assert.Equal(bValid, w.Button("btNext").Enabled);
+            w.Form.Close();
+        }
+
+        [Fact]
+        public void ImportSkipsWhatTheFileLacksAndOnlyWritesTheDownloadMenu()
+        {
+            Wizard w = new Wizard(new SDKManager(null), false);
+            string strFile = SaveFile(w.Manager, 3, 3, new string[] { "EmptyCalibration", "MeasuredLevel", "SimulationActive" },
+                new Fragment("<Variable Identifier=\"OutputDamping\" Validity=\"True\"><val_I32Value>4</val_I32Value></Variable>"));
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "EmptyCalibration", 7.5f);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "MeasuredLevel", 3f);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "DisplayText", "kept");
+            w.Run(strFile, false, enumSaveRestoreStatus.ImportFinshedSuccessful);
+            Assert.Equal(new object[] { 5f, 4, "kept", 3f }, Array.ConvertAll(new string[] { "EmptyCalibration", "OutputDamping", "DisplayText", "MeasuredLevel" }, w.Offline));
+            w.Form.Close();
+
+            // an empty download menu: nothing to restore
+            w = new Wizard(Model("<ref name=\"phys_tag_desc\"/>\n    <ref name=\"UnitsIndex\"/>\n    <ref name=\"EmptyCalibration\"/>\n    <ref name=\"FullCalibration\"/>\n    <ref name=\"OutputDamping\"/>\n    <ref name=\"FailsafeMode\"/>\n    <ref name=\"DisplayText\"/>\n    <ref name=\"DisplayLanguage\"/>", ""), false);
+            w.Run(SaveFile(w.Manager, 3, 3, null), false, enumSaveRestoreStatus.ImportFinshed);
+            Assert.True(Support.Until(() => w.Step<Label>("ctrlDisplayWizardStep4", "lblActionInfo").Text.StartsWith("Restore finished: there were no parameters")));
+            w.Form.Close();
+        }
+
+        [Fact]
+        public void ImportFailsOnARejectedWriteAndOnADownloadWhileNotOnlineAndCleansUp()
+        {
+            Wizard w = new Wizard(new SDKManager(null), false);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "DisplayText", "kept");
+            string strFile = SaveFile(w.Manager, 3, 3, null,
+                new Fragment("<Variable Identifier=\"FailsafeMode\" Validity=\"True\"><val_U16Value>7</val_U16Value></Variable>"),
+                new Fragment("<Variable Identifier=\"DisplayText\" Validity=\"True\"><val_StringValue>from file</val_StringValue></Variable>"));
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "OutputDamping", 9);
+            w.Run(strFile, false, enumSaveRestoreStatus.ImportFailed);
+            // written up to the rejected value, nothing after it
+            Assert.Equal(new object[] { 2, 1, "kept" }, Array.ConvertAll(new string[] { "OutputDamping", "FailsafeMode", "DisplayText" }, w.Offline));
+            Assert.True(Support.Until(() => w.Step<Label>("ctrlDisplayWizardStep4", "lblActionInfo").Text == "Restoring the data failed."));
+            Assert.Equal(new object[] { 0, 0, 0 }, Array.ConvertAll(new string[] { "RestoringActive", "UpDownloadActivate", "DownloadActivate" }, w.Offline));
+            Assert.True(w.Button("btRestore").Enabled);
+            w.Form.Close();
+
+            // the connection is lost before the download starts
+            w = new Wizard(new SDKManager(null), true);
+            w.Restore(true);
+            w.Load(SaveFile(w.Manager, 3, 3, null));
+            w.Next();
+            w.Next();
+            Assert.True(Support.Until(() => w.Button("btRestore").Enabled));
+            w.Button("btRestore").PerformClick();
+            w.Manager.ConnectionState = enumSDKConnectionState.OFFLINE;
+            Assert.True(Support.Until(() => w.Dataset.SaveRestoreStatus == enumSaveRestoreStatus.ImportFailed && w.Dataset.Progress == 100));
+            Assert.False(w.Dataset.UpdownloadActive);
+            Assert.DoesNotContain("MessageBox: Save/Restore: The data has been downloaded to the device.", w.Manager.Messages);
+            w.Form.Close();
+        }
+        #endregion
+    }
+}
