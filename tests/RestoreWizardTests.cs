@@ -306,18 +306,19 @@ namespace Tests
         public void FileChecksRunInOrderAndTheFirstFailureKeepsNextDisabled()
         {
             Wizard w = new Wizard(new SDKManager(null), false);
-            string strTooOld = SaveFile(w.Manager, 2, 1, null);
-            string strDamaged = Path.ChangeExtension(strTooOld, ".damaged.deh");
+            string strOtherDevice = SaveFile(Model("manufacturerId=\"17\"", "manufacturerId=\"18\""), 3, 3, null);
+            // a changed value of the other device's file: the checksum is checked before the device
+            string strDamaged = Path.ChangeExtension(strOtherDevice, ".damaged.deh");
             File.WriteAllBytes(strDamaged, Ionic.Zlib.ZlibStream.CompressString(
-                Ionic.Zlib.ZlibStream.UncompressString(File.ReadAllBytes(strTooOld)).Replace("Tank 1", "Tank 9")));
-            string strNoZlib = Path.ChangeExtension(strTooOld, ".text.deh");
+                Ionic.Zlib.ZlibStream.UncompressString(File.ReadAllBytes(strOtherDevice)).Replace("Tank 1", "Tank 9")));
+            string strNoZlib = Path.ChangeExtension(strOtherDevice, ".text.deh");
             File.WriteAllText(strNoZlib, "plain text, no zlib data");
             string[][] cases =
             {
                 new string[] { strNoZlib, "The file cannot be opened (no valid archive)" },
                 new string[] { strDamaged, "The file is damaged (checksum error)" },
                 new string[] { SaveFile(w.Manager, 3, 3, null, new Fragment("<Variable")), "The file is no valid device data file (XML error)" },
-                new string[] { strTooOld, "The file belongs to another device or to an incompatible device revision" },
+                new string[] { strOtherDevice, "The file belongs to another device or to an incompatible device revision" },
             };
             w.Restore(false);
             foreach (string[] c in cases)
@@ -334,20 +335,45 @@ namespace Tests
             w.Form.Close();
         }
 
-        [Theory]
-        [InlineData(17, 3, 3, true)]
-        [InlineData(17, 4, 3, true)]    // a newer revision that this one can read
-        [InlineData(17, 2, 2, false)]   // older than the device's compatible revision
-        [InlineData(17, 4, 4, false)]   // needs at least revision 4
-        [InlineData(18, 3, 3, false)]   // another manufacturer
-        public void RevisionRangeAndDeviceDecideTheFileIsCompatible(int iManufacturer, int iRev, int iRevComp, bool bValid)
+        [Fact]
+        public void TheFileMustNotBeOlderThanTheDevicesCompatibleRevisionNorNeedANewerDevice()
         {
+            // a device of revision 4 that reads files down to revision 2
             Wizard w = new Wizard(new SDKManager(null), false);
-            string strFile = SaveFile(iManufacturer == 17 ? w.Manager : Model("manufacturerId=\"17\"", "manufacturerId=\"18\""), iRev, iRevComp, null);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "PaPbBlockObjectDevRev", 4);
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "PaPbBlockObjectDevRevComp", 2);
+            Assert.True(Support.Until(() => w.Dataset.DeviceRevision == 4 && w.Dataset.DeviceRevisionCompatible == 2));
             w.Restore(false);
-            w.Load(strFile);
-            Assert.Equal(bValid ? enumLoadFileValidationState.ValidFile : enumLoadFileValidationState.InvalidFileIncompatible, w.Dataset.LoadFileValidationState);
-            Assert.Equal(bValid, w.Button("btNext").Enabled);
+            foreach (int[] c in new int[][] { new int[] { 2, 1, 1 }, new int[] { 5, 4, 1 }, new int[] { 1, 1, 0 }, new int[] { 5, 5, 0 } })
+            {
+                w.Load(SaveFile(w.Manager, c[0], c[1], null));
+                Assert.Equal(c[2] == 1 ? enumLoadFileValidationState.ValidFile : enumLoadFileValidationState.InvalidFileIncompatible, w.Dataset.LoadFileValidationState);
+                Assert.Equal(c[2] == 1, w.Button("btNext").Enabled);
+            }
+            w.Form.Close();
+        }
+
+        [Fact]
+        public void ConfirmIsOfferedOnStep4ForAWarningInSmoothModeOnly()
+        {
+            Wizard w = new Wizard(new SDKManager(null), true);
+            w.Restore(true);
+            w.Load(SaveFile(w.Manager, 3, 3, null));
+            w.Next();
+            w.Next();
+            Button confirm = w.Button("btConfirm");
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "DownloadMode", 1);  // strict, as its radio button writes it
+            w.Manager.SetValue(enumSDKAccessType.SA_READ, "LAST_UDL_STATUS", 5);
+            w.Manager.WaitIdle();
+            Support.Pump(100);
+            Assert.False(confirm.Visible);
+
+            w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "DownloadMode", 0);
+            w.Manager.SetValue(enumSDKAccessType.SA_READ, "LAST_UDL_STATUS", 2);
+            w.Manager.SetValue(enumSDKAccessType.SA_READ, "LAST_UDL_STATUS", 5);
+            Assert.True(Support.Until(() => confirm.Visible));
+            w.Button("btBack").PerformClick();
+            Assert.False(confirm.Visible);
             w.Form.Close();
         }
 
