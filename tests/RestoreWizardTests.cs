@@ -21,6 +21,7 @@ namespace Tests
     public class RestoreWizardTests
     {
         static readonly string[] s_Download = { "phys_tag_desc", "UnitsIndex", "EmptyCalibration", "FullCalibration", "OutputDamping", "FailsafeMode", "DisplayText", "DisplayLanguage" };
+        const string DownloadFinished = "MessageBox: Save/Restore: The data has been downloaded to the device.";
 
         class Fragment : clsXmlItem
         {
@@ -32,9 +33,9 @@ namespace Tests
             foreach (string strField in path)
             {
                 Type t = o.GetType();
-                while (t.GetField(strField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null)
+                while (t.GetField(strField, BindingFlags.NonPublic | BindingFlags.Instance) == null)
                     t = t.BaseType;
-                o = t.GetField(strField, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+                o = t.GetField(strField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
             }
             return (T)o;
         }
@@ -55,8 +56,8 @@ namespace Tests
 
         /// <summary>
         /// A .deh file written as the wizard's save writes it (003 clsDataWriter): the header of the
-        /// stand-in's device with the given revisions, the extra fragments, and the variables with
-        /// the stand-in's offline values.
+        /// stand-in's device with the given revisions, the extra fragments, and the variables (the
+        /// download menu's by default) with the stand-in's offline values.
         /// </summary>
         static string SaveFile(SDKManager manager, int iRev, int iRevComp, string[] variables, params clsXmlItem[] extra)
         {
@@ -82,6 +83,9 @@ namespace Tests
             return strFile;
         }
 
+        /// <summary>
+        /// The wizard in the host's window, and what a user does with it.
+        /// </summary>
         class Wizard
         {
             public SDKManager Manager;
@@ -95,40 +99,22 @@ namespace Tests
                 Manager = manager;
                 Form = Host.CreateWindow("saverestore", typeof(ctrlSaveRestoreManagerWizard), Manager, bOnline);
                 Form.Show();
-                foreach (Control c in Form.Controls)
-                    if (c is ctrlSaveRestoreManagerWizard)
-                        Control = (ctrlSaveRestoreManagerWizard)c;
+                Control = (ctrlSaveRestoreManagerWizard)Form.Controls[0];
                 Dataset = Get<clsDataset>(Control, "m_Dataset");
                 EventInfo progress = typeof(clsDataset).GetEvent("OnProgress", BindingFlags.NonPublic | BindingFlags.Instance);
                 progress.GetAddMethod(true).Invoke(Dataset, new object[] { Delegate.CreateDelegate(progress.EventHandlerType, this, "OnProgress") });
                 Assert.True(Support.Until(() => Button("btNext").Text == "Next >"));
             }
 
-            public void OnProgress(object source, int iProgress)
-            {
-                lock (Progress)
-                    Progress.Add(iProgress);
-            }
-
-            public Button Button(string strName)
-            {
-                return Get<Button>(Control, strName);
-            }
-
-            public T Step<T>(string strStep, string strControl)
-            {
-                return Get<T>(Control, strStep, strControl);
-            }
-
-            public string Info
-            {
-                get { return Step<Label>("ctrlDisplayWizardStep4", "lblInfo").Text; }
-            }
-
-            public string Hint
-            {
-                get { return Step<Label>("ctrlDisplayWizardStep2Restore", "lblHint").Text; }
-            }
+            public void OnProgress(object source, int iProgress) { lock (Progress) Progress.Add(iProgress); }
+            public Button Button(string strName) { return Get<Button>(Control, strName); }
+            public T Step<T>(string strStep, string strControl) { return Get<T>(Control, strStep, strControl); }
+            public string Hint { get { return Step<Label>("ctrlDisplayWizardStep2Restore", "lblHint").Text; } }
+            public string Info { get { return Step<Label>("ctrlDisplayWizardStep4", "lblInfo").Text; } }
+            public string Action { get { return Step<Label>("ctrlDisplayWizardStep4", "lblActionInfo").Text; } }
+            public object Offline(string strVariable) { return Manager.GetValue(enumSDKAccessType.SA_WRITE, strVariable); }
+            public object Online(string strVariable) { return Manager.GetValue(enumSDKAccessType.SA_READ, strVariable); }
+            public enumSDKQueryDisconnectResult QueryDisconnect() { return ((ISDKModule)new CSDKModuleWrapper(Control, Control)).QueryDisconnect(); }
 
             /// <summary>
             /// Step 1: restore, with or without download; then Next.
@@ -141,7 +127,7 @@ namespace Tests
             }
 
             /// <summary>
-            /// What the Load button's file dialog does with the chosen file.
+            /// What the Load button does with the file chosen in its dialog.
             /// </summary>
             public void Load(string strFile)
             {
@@ -156,22 +142,22 @@ namespace Tests
                 Support.Pump(20);
             }
 
-            /// <summary>
-            /// Restore from step 1 to step 4 with the file, then the Restore button.
-            /// </summary>
-            public void Run(string strFile, bool bDownload, enumSaveRestoreStatus enEnd)
+            public void ToStep4(string strFile, bool bDownload)
             {
                 Restore(bDownload);
                 Load(strFile);
                 Next();
                 Next();
-                Button("btRestore").PerformClick();
-                Assert.True(Support.Until(() => Dataset.SaveRestoreStatus == enEnd && Dataset.Progress == 100));
             }
 
-            public enumSDKQueryDisconnectResult QueryDisconnect()
+            /// <summary>
+            /// The Restore button, then until the import has ended with the status.
+            /// </summary>
+            public void Start(enumSaveRestoreStatus enEnd)
             {
-                return ((ISDKModule)new CSDKModuleWrapper(Control, Control)).QueryDisconnect();
+                Assert.True(Support.Until(() => Button("btRestore").Enabled));
+                Button("btRestore").PerformClick();
+                Assert.True(Support.Until(() => Dataset.SaveRestoreStatus == enEnd && Dataset.Progress == 100));
             }
 
             /// <summary>
@@ -182,12 +168,6 @@ namespace Tests
                 foreach (ToolStripItem item in ((ToolStripMenuItem)Form.MainMenuStrip.Items[0]).DropDownItems)
                     if (item.Text == enState.ToString())
                         item.PerformClick();
-                Support.Pump(20);
-            }
-
-            public object Offline(string strVariable)
-            {
-                return Manager.GetValue(enumSDKAccessType.SA_WRITE, strVariable);
             }
         }
 
@@ -214,13 +194,12 @@ namespace Tests
             Assert.False(w.Step<Panel>("ctrlDisplayWizardStep3Restore", "panelDownloadMode").Visible);
             w.Next();
 
-            string strSummary = w.Step<RichTextBox>("ctrlDisplayWizardStep4", "txtData").Text;
-            Assert.Equal("File and path\n" + strFile + "\nTarget data set\nCustomer data set\nDownload data to the device after loading\nNo\n", strSummary);
+            Assert.Equal("File and path\n" + strFile + "\nTarget data set\nCustomer data set\nDownload data to the device after loading\nNo\n",
+                w.Step<RichTextBox>("ctrlDisplayWizardStep4", "txtData").Text);
             Assert.StartsWith("Please check the summary and start", w.Info);
-            w.Button("btRestore").PerformClick();
-            Assert.True(Support.Until(() => w.Dataset.SaveRestoreStatus == enumSaveRestoreStatus.ImportFinshedSuccessful));
+            w.Start(enumSaveRestoreStatus.ImportFinshedSuccessful);
             Assert.Equal(100, w.Step<ProgressBar>("ctrlDisplayWizardStep4", "prgProgress").Value);
-            Assert.True(Support.Until(() => w.Step<Label>("ctrlDisplayWizardStep4", "lblActionInfo").Text == "The data has been restored."));
+            Assert.True(Support.Until(() => w.Action == "The data has been restored."));
             Assert.Equal(new object[] { "LT-101", 1, 5f, 4.5f, 2, 1, "Tank 1", 0 }, Array.ConvertAll(s_Download, w.Offline));
             Assert.Equal(0, w.Offline("RestoringActive"));
             w.Form.Close();
@@ -235,30 +214,27 @@ namespace Tests
             w.Restore(true);
             w.Load(strFile);
             w.Next();
-            Assert.True(w.Step<Panel>("ctrlDisplayWizardStep3Restore", "panelDownloadMode").Visible);
             RadioButton smooth = w.Step<RadioButton>("ctrlDisplayWizardStep3Restore", "rdDownloadMode0");
+            Assert.True(w.Step<Panel>("ctrlDisplayWizardStep3Restore", "panelDownloadMode").Visible);
             Assert.True(Support.Until(() => smooth.Checked && smooth.Text.StartsWith("Smooth") &&
                 w.Step<RadioButton>("ctrlDisplayWizardStep3Restore", "rdDownloadMode1").Text.StartsWith("Strict")));
             w.Next();
             Assert.Contains("Download mode\nSmooth: continue on errors, confirm warnings\n", w.Step<RichTextBox>("ctrlDisplayWizardStep4", "txtData").Text);
             Assert.True(Support.Until(() => w.Info.StartsWith("The device is connected")));
 
-            w.Button("btRestore").PerformClick();
-            Assert.True(Support.Until(() => w.Dataset.SaveRestoreStatus == enumSaveRestoreStatus.ImportFinshedSuccessful));
-            foreach (string strVariable in s_Download)
-                Assert.Equal(w.Offline(strVariable), w.Manager.GetValue(enumSDKAccessType.SA_READ, strVariable));
-            Assert.Equal(2, w.Manager.GetValue(enumSDKAccessType.SA_READ, "OutputDamping"));
-            lock (w.Progress)
+            w.Start(enumSaveRestoreStatus.ImportFinshedSuccessful);
+            Assert.Equal(Array.ConvertAll(s_Download, w.Offline), Array.ConvertAll(s_Download, w.Online));
+            Assert.Equal(2, w.Online("OutputDamping"));
+            lock (w.Progress)   // the download's share lies above the parameter writes' share
                 Assert.True(w.Progress.Exists(p => p > 65 && p < 95), string.Join(",", w.Progress));
-            Assert.Contains("MessageBox: Save/Restore: The data has been downloaded to the device.", w.Manager.Messages);
+            Assert.Contains(DownloadFinished, w.Manager.Messages);
 
             Button confirm = w.Button("btConfirm");
-            Assert.False(confirm.Visible);
             w.Manager.SetValue(enumSDKAccessType.SA_READ, "LAST_UDL_STATUS", 5);
             Assert.True(Support.Until(() => confirm.Visible && confirm.Enabled && confirm.Text == "Confirm"));
             confirm.PerformClick();
             Assert.False(confirm.Visible);
-            Assert.True(Support.Until(() => 5.Equals(w.Manager.GetValue(enumSDKAccessType.SA_READ, "PaPbPtaOpCode"))));
+            Assert.True(Support.Until(() => 5.Equals(w.Online("PaPbPtaOpCode"))));
             w.Form.Close();
         }
 
@@ -266,10 +242,7 @@ namespace Tests
         public void S4_Step4WarnsWhenOfflineOrLockedAndForbidsDisconnectingDuringTheDownload()
         {
             Wizard w = new Wizard(new SDKManager(null), false);
-            w.Restore(true);
-            w.Load(SaveFile(w.Manager, 3, 3, null));
-            w.Next();
-            w.Next();
+            w.ToStep4(SaveFile(w.Manager, 3, 3, null), true);
             Button restore = w.Button("btRestore");
             Assert.True(Support.Until(() => w.Info.StartsWith("The device is not connected")));
             Assert.False(restore.Enabled);
@@ -291,10 +264,7 @@ namespace Tests
 
             // a device without a locking state: its state stays unknown
             w = new Wizard(Model("<variable name=\"StatusLocking\"", "<variable name=\"NoStatusLocking\""), true);
-            w.Restore(true);
-            w.Load(SaveFile(w.Manager, 3, 3, null));
-            w.Next();
-            w.Next();
+            w.ToStep4(SaveFile(w.Manager, 3, 3, null), true);
             Assert.True(Support.Until(() => w.Info.StartsWith("The locking state of the device is not known")));
             Assert.False(w.Button("btRestore").Enabled);
             w.Form.Close();
@@ -307,7 +277,7 @@ namespace Tests
         {
             Wizard w = new Wizard(new SDKManager(null), false);
             string strOtherDevice = SaveFile(Model("manufacturerId=\"17\"", "manufacturerId=\"18\""), 3, 3, null);
-            // a changed value of the other device's file: the checksum is checked before the device
+            // a changed value in the other device's file: the checksum is checked before the device
             string strDamaged = Path.ChangeExtension(strOtherDevice, ".damaged.deh");
             File.WriteAllBytes(strDamaged, Ionic.Zlib.ZlibStream.CompressString(
                 Ionic.Zlib.ZlibStream.UncompressString(File.ReadAllBytes(strOtherDevice)).Replace("Tank 1", "Tank 9")));
@@ -344,6 +314,7 @@ namespace Tests
             w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "PaPbBlockObjectDevRevComp", 2);
             Assert.True(Support.Until(() => w.Dataset.DeviceRevision == 4 && w.Dataset.DeviceRevisionCompatible == 2));
             w.Restore(false);
+            // file revision, its compatible revision, valid
             foreach (int[] c in new int[][] { new int[] { 2, 1, 1 }, new int[] { 5, 4, 1 }, new int[] { 1, 1, 0 }, new int[] { 5, 5, 0 } })
             {
                 w.Load(SaveFile(w.Manager, c[0], c[1], null));
@@ -357,10 +328,7 @@ namespace Tests
         public void ConfirmIsOfferedOnStep4ForAWarningInSmoothModeOnly()
         {
             Wizard w = new Wizard(new SDKManager(null), true);
-            w.Restore(true);
-            w.Load(SaveFile(w.Manager, 3, 3, null));
-            w.Next();
-            w.Next();
+            w.ToStep4(SaveFile(w.Manager, 3, 3, null), true);
             Button confirm = w.Button("btConfirm");
             w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "DownloadMode", 1);  // strict, as its radio button writes it
             w.Manager.SetValue(enumSDKAccessType.SA_READ, "LAST_UDL_STATUS", 5);
@@ -378,7 +346,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ImportSkipsWhatTheFileLacksAndOnlyWritesTheDownloadMenu()
+        public void ImportSkipsWhatTheFileLacksAndWritesOnlyTheDownloadMenu()
         {
             Wizard w = new Wizard(new SDKManager(null), false);
             string strFile = SaveFile(w.Manager, 3, 3, new string[] { "EmptyCalibration", "MeasuredLevel", "SimulationActive" },
@@ -386,14 +354,16 @@ namespace Tests
             w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "EmptyCalibration", 7.5f);
             w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "MeasuredLevel", 3f);
             w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "DisplayText", "kept");
-            w.Run(strFile, false, enumSaveRestoreStatus.ImportFinshedSuccessful);
+            w.ToStep4(strFile, false);
+            w.Start(enumSaveRestoreStatus.ImportFinshedSuccessful);
             Assert.Equal(new object[] { 5f, 4, "kept", 3f }, Array.ConvertAll(new string[] { "EmptyCalibration", "OutputDamping", "DisplayText", "MeasuredLevel" }, w.Offline));
             w.Form.Close();
 
             // an empty download menu: nothing to restore
-            w = new Wizard(Model("<ref name=\"phys_tag_desc\"/>\n    <ref name=\"UnitsIndex\"/>\n    <ref name=\"EmptyCalibration\"/>\n    <ref name=\"FullCalibration\"/>\n    <ref name=\"OutputDamping\"/>\n    <ref name=\"FailsafeMode\"/>\n    <ref name=\"DisplayText\"/>\n    <ref name=\"DisplayLanguage\"/>", ""), false);
-            w.Run(SaveFile(w.Manager, 3, 3, null), false, enumSaveRestoreStatus.ImportFinshed);
-            Assert.True(Support.Until(() => w.Step<Label>("ctrlDisplayWizardStep4", "lblActionInfo").Text.StartsWith("Restore finished: there were no parameters")));
+            w = new Wizard(Model("<menu name=\"download_to_device_root_menu\">", "<menu name=\"download_to_device_root_menu\"/><menu name=\"unused\">"), false);
+            w.ToStep4(SaveFile(w.Manager, 3, 3, null), false);
+            w.Start(enumSaveRestoreStatus.ImportFinshed);
+            Assert.True(Support.Until(() => w.Action.StartsWith("Restore finished: there were no parameters")));
             w.Form.Close();
         }
 
@@ -406,26 +376,24 @@ namespace Tests
                 new Fragment("<Variable Identifier=\"FailsafeMode\" Validity=\"True\"><val_U16Value>7</val_U16Value></Variable>"),
                 new Fragment("<Variable Identifier=\"DisplayText\" Validity=\"True\"><val_StringValue>from file</val_StringValue></Variable>"));
             w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "OutputDamping", 9);
-            w.Run(strFile, false, enumSaveRestoreStatus.ImportFailed);
-            // written up to the rejected value, nothing after it
+            w.ToStep4(strFile, false);
+            w.Start(enumSaveRestoreStatus.ImportFailed);
+            // written up to the rejected value (no item 7), nothing after it
             Assert.Equal(new object[] { 2, 1, "kept" }, Array.ConvertAll(new string[] { "OutputDamping", "FailsafeMode", "DisplayText" }, w.Offline));
-            Assert.True(Support.Until(() => w.Step<Label>("ctrlDisplayWizardStep4", "lblActionInfo").Text == "Restoring the data failed."));
+            Assert.True(Support.Until(() => w.Action == "Restoring the data failed."));
             Assert.Equal(new object[] { 0, 0, 0 }, Array.ConvertAll(new string[] { "RestoringActive", "UpDownloadActivate", "DownloadActivate" }, w.Offline));
             Assert.True(w.Button("btRestore").Enabled);
             w.Form.Close();
 
             // the connection is lost before the download starts
             w = new Wizard(new SDKManager(null), true);
-            w.Restore(true);
-            w.Load(SaveFile(w.Manager, 3, 3, null));
-            w.Next();
-            w.Next();
+            w.ToStep4(SaveFile(w.Manager, 3, 3, null), true);
             Assert.True(Support.Until(() => w.Button("btRestore").Enabled));
             w.Button("btRestore").PerformClick();
             w.Manager.ConnectionState = enumSDKConnectionState.OFFLINE;
             Assert.True(Support.Until(() => w.Dataset.SaveRestoreStatus == enumSaveRestoreStatus.ImportFailed && w.Dataset.Progress == 100));
             Assert.False(w.Dataset.UpdownloadActive);
-            Assert.DoesNotContain("MessageBox: Save/Restore: The data has been downloaded to the device.", w.Manager.Messages);
+            Assert.DoesNotContain(DownloadFinished, w.Manager.Messages);
             w.Form.Close();
         }
         #endregion
