@@ -18,10 +18,17 @@ namespace Tests
     /// step 2, data set and download mode of step 3, the summary and the warnings of step 4, and the
     /// import (clsImport) writing the file's parameters and downloading them to the device.
     /// </summary>
-    public class RestoreWizardTests
+    public class RestoreWizardTests : IDisposable
     {
         static readonly string[] s_Download = { "phys_tag_desc", "UnitsIndex", "EmptyCalibration", "FullCalibration", "OutputDamping", "FailsafeMode", "DisplayText", "DisplayLanguage" };
         const string DownloadFinished = "MessageBox: Save/Restore: The data has been downloaded to the device.";
+
+        readonly string m_Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "restore-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Dir, true);
+        }
 
         class Fragment : clsXmlItem
         {
@@ -43,13 +50,13 @@ namespace Tests
         /// <summary>
         /// The stand-in over the embedded device model with one text replaced.
         /// </summary>
-        static SDKManager Model(string strFrom, string strTo)
+        SDKManager Model(string strFrom, string strTo)
         {
             string strModel;
             using (StreamReader reader = new StreamReader(typeof(SDKManager).Assembly.GetManifestResourceStream("DeviceStandIn.DeviceModel.xml")))
                 strModel = reader.ReadToEnd();
             Assert.Contains(strFrom, strModel);
-            string strFile = Path.Combine(Path.GetTempPath(), "restore-model-" + Guid.NewGuid().ToString("N") + ".xml");
+            string strFile = Path.Combine(m_Dir, Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllText(strFile, strModel.Replace(strFrom, strTo));
             return new SDKManager(strFile);
         }
@@ -59,13 +66,13 @@ namespace Tests
         /// stand-in's device with the given revisions, the extra fragments, and the variables (the
         /// download menu's by default) with the stand-in's offline values.
         /// </summary>
-        static string SaveFile(SDKManager manager, int iRev, int iRevComp, string[] variables, params clsXmlItem[] extra)
+        string SaveFile(SDKManager manager, int iRev, int iRevComp, string[] variables, params clsXmlItem[] extra)
         {
             clsDataset dataset = new clsDataset();
             dataset.SetDeviceInfo(manager);
             dataset.SetDeviceRevision(iRev);
             dataset.SetDeviceRevisionCompatible(iRevComp);
-            string strFile = Path.Combine(Path.GetTempPath(), "restore-" + Guid.NewGuid().ToString("N") + ".deh");
+            string strFile = Path.Combine(m_Dir, Guid.NewGuid().ToString("N") + ".deh");
             clsDataWriter writer = new clsDataWriter(strFile, false);
             writer.StartXml();
             writer.AddXmlMain(new clsXmlItemHeader(dataset));
