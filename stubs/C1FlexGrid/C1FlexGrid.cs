@@ -177,6 +177,12 @@ namespace C1.Win.C1FlexGrid
             Invalidate();
         }
 
+        public Image GetCellImage(int row, int col)
+        {
+            Image image;
+            return Rows[row].Images.TryGetValue(col, out image) ? image : null;
+        }
+
         public void BeginInit()
         {
             m_Initializing++;

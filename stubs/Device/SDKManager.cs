@@ -610,7 +610,8 @@ namespace DeviceStandIn
             switch ((enumSDKStdAttributeObserver)attribute)
             {
                 case enumSDKStdAttributeObserver.enValue:
-                    return entry.Values[set];
+                    // a BOOLEAN_T value is a number (0/1), which the saved files hold as val_U8Value
+                    return (entry.Type == "bool") ? Convert.ToByte(entry.Values[set]) : entry.Values[set];
                 case enumSDKStdAttributeObserver.enLabel:
                     return LabelOf(entry);
                 case enumSDKStdAttributeObserver.enValidity:
