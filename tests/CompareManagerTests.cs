@@ -238,5 +238,141 @@ namespace Tests
             Assert.True(cm.Usable && cm.F<Button>("btCompare").Enabled);
             cm.Form.Close();
         }
+
+        [Fact]
+        public void C3_ChosenFileIsShownWhenValidElseRejectedWithItsHint()
+        {
+            Cm cm = new Cm(false);
+            cm.Mode(enumCompareMode.OfflineFile);
+            Label name = cm.F<Label>("lblDataset2File"), hint = cm.F<Label>("lblFileState");
+            Control front = null;
+            Func<Control> shown = () => cm.F<Panel>("panelDataset2").Controls[0];
+
+            string strValid = cm.Deh(new string('x', 60) + "-a-long-file-name", enumSDKAccessType.SA_WRITE, 3);
+            cm.Choose(1, strValid);
+            Assert.True(name.Text.StartsWith("cmp-xxx") && name.Text.EndsWith("name.deh") && name.Text.Contains(" ... "));
+            Assert.Equal(strValid, cm.F<ToolTip>("toolTip").GetToolTip(name));
+            Assert.True(shown() == name && !hint.Visible && cm.F<Button>("btCompare").Enabled);
+
+            string strDevice = "<UDLRoot><Device Manufacturer=\"99\" DeviceID=\"4660\" DeviceRev=\"3\"/></UDLRoot>";
+            string[] bad = { RawFile("hash", "<UDLRoot/>" + new string('0', 32), true), "The file is damaged (checksum error)",
+                             RawFile("xml", "no xml" + Md5("no xml"), true), "The file is no valid data file (XML error)",
+                             RawFile("device", strDevice + Md5(strDevice), true), "The file does not belong to this device",
+                             RawFile("plain", "plain text, no zlib data", false), null };
+            for (int i = 0; i < bad.Length; i += 2)
+            {
+                cm.Choose(1, bad[i]);
+                Assert.Equal(bad[i + 1] != null, hint.Visible);
+                if (bad[i + 1] != null)
+                    Assert.Equal(bad[i + 1], hint.Text);
+                front = shown();
+                Assert.True(front == cm.F<Control>("lblDataset2NoFile") && front.Text == "No file selected");
+                Assert.True(name.Text == "" && !cm.F<Button>("btCompare").Enabled);
+            }
+            cm.Form.Close();
+        }
+
+        [Fact]
+        public void C4_FileValueInAnotherUnitIsComparedConvertedByTheDevice()
+        {
+            Cm cm = new Cm(false);
+            cm.Mode(enumCompareMode.OfflineFile);
+            cm.Choose(1, cm.Deh("ft", enumSDKAccessType.SA_WRITE, 3, "UnitsIndex", 2, "", "FullCalibration", 4.5f / 0.3048f, "ft", "MeasuredLevel", 10f, "ft"));
+            cm.Compare();
+
+            Assert.Equal(new string[] { "m", "ft", "4.5 m", Equal, "3.048 m", Unequal },
+                new string[] { cm.Cell("Distance unit", 0), cm.Cell("Distance unit", 1), cm.Cell("Full calibration", 1),
+                               cm.Mark("Full calibration"), cm.Cell("Measured level", 1), cm.Mark("Measured level") });
+            // the device converted in its scratch variable; the offline data set is as it was
+            Assert.Equal(new object[] { 1, 5f, 4.5f }, new object[] { cm.Manager.GetValue(enumSDKAccessType.SA_WRITE, "UnitsIndex"),
+                cm.Manager.GetValue(enumSDKAccessType.SA_WRITE, "EmptyCalibration"), cm.Manager.GetValue(enumSDKAccessType.SA_WRITE, "FullCalibration") });
+            cm.Form.Close();
+        }
+
+        [Theory]
+        [InlineData("OFFLINE")]
+        [InlineData("DISCONNECTED")]
+        public void C5_LosingTheDeviceAbortsTheReadAndLanguageChangeKeepsTheValues(string strState)
+        {
+            Cm cm = new Cm(true);
+            cm.Compare(false);
+            cm.Click(strState);
+            Assert.True(Support.Until(() => cm.Usable));
+            Assert.Equal(new string[] { "4.5 m", "", Unequal }, new string[] { cm.Cell("Full calibration", 0), cm.Cell("Full calibration", 1), cm.Mark("Failsafe mode") });
+            Assert.NotEqual("100%", cm.F<Label>("lblProgress").Text);
+
+            cm.Click("Online");
+            cm.Compare();
+            cm.Click("de");
+            Assert.True(Support.Until(() => cm.Grid.Rows.Count == 15 && (string)cm.Grid[2, "MENU"] == "Grundeinstellung" && cm.Mark("Anzeige") != null));
+            Assert.Equal(new string[] { "4.25 m", "Englisch", Unequal, Equal },
+                new string[] { cm.Cell("Vollabgleich", 1), cm.Cell("Anzeigesprache", 0), cm.Mark("Vollabgleich"), cm.Mark("Verhalten bei Störung") });
+            Assert.True(cm.Usable);
+            cm.Form.Close();
+        }
+
+        [Fact]
+        public void FileIsCompatibleOnlyWithinTheDevicesRevisionRange()
+        {
+            Cm cm = new Cm(false);
+            cm.Manager.SetValue(enumSDKAccessType.SA_WRITE, "PaPbBlockObjectDevRevComp", 2);
+            clsDataset dataset = cm.F<clsDataset>("m_Dataset");
+            Assert.True(Support.Until(() => dataset.DeviceRevisionCompatible == 2 && dataset.DeviceRevision == 3));
+            cm.Mode(enumCompareMode.OfflineFile);
+            for (int iRevision = 1; iRevision <= 4; iRevision++)
+            {
+                cm.Choose(1, cm.Deh("rev" + iRevision, enumSDKAccessType.SA_WRITE, iRevision));
+                Assert.Equal(iRevision == 2 || iRevision == 3 ? enumLoadFileValidationState.ValidFile : enumLoadFileValidationState.InvalidFileIncompatible,
+                    dataset.Dataset2FileValidationState);
+            }
+            cm.Form.Close();
+        }
+
+        [Fact]
+        public void DisplayValueOfEnumTypesIsTheItemTextOfTheValue()
+        {
+            enumSDKVariableType[] types = { enumSDKVariableType.enum_Enum, enumSDKVariableType.enum_BinaryEnum, enumSDKVariableType.enum_Bitenum,
+                                            enumSDKVariableType.enum_UnicodeBitenum, enumSDKVariableType.SDK_VARIABLE_TYPE_INTEGER_S32 };
+            foreach (enumSDKVariableType type in types)
+            {
+                clsVariableItem item = new clsVariableItem("v", "", 1, enumMenuItemType.Variable, new CWComponentManager(null));
+                ((IXPObserverCallback)item).OnUpdate(0, enumSDKStdAttributeObserver.enum_StdAttributeDataType, (int)type);
+                ((IXPObserverCallback)item).OnUpdate(0, enumSDKStdAttributeObserver.enum_StdAttributeFormatString, "");
+                ((IXPObserverCallback)item).OnUpdate(0, enumSDKStdAttributeObserver.enum_StdAttributeLabel, "V");
+                ((IXPObserverCallback)item).OnUpdate(0, enumSDKStdAttributeObserver.enum_StdAttributeValid, true);
+                ((IXPLabelModuleObserverCallback)item).OnUpdate(0, enumLabelModuleObserverType.EnumItemList, "0=Off|1=On");
+                item.SetValue(0, 1, "mA");
+                item.SetValue(1, 7, "mA");
+                Assert.Equal(type == enumSDKVariableType.SDK_VARIABLE_TYPE_INTEGER_S32 ? "1 mA" : "On", item.DisplayValue(0));
+                Assert.Equal("7 mA", item.DisplayValue(1));
+                Assert.False(item.EqualDatasets());
+                item.SetValue(0, null, "");
+                item.SetValue(1, null, "mA");
+                Assert.True(item.DisplayValue(0) == "" && item.EqualDatasets());
+            }
+        }
+
+        [Fact]
+        public void FillTableMarksAnUnequalVariablesMenuChainButNotItsSiblings()
+        {
+            string strModel = Path.Combine(Path.GetTempPath(), "cmp-nested.xml");
+            File.WriteAllText(strModel, "<device manufacturerId='17' deviceId='4660'>" +
+                "<variable name='UnitsIndex' type='enum' value='1'><item value='1' en='m'/></variable><variable name='ValueUnitsIndex' type='float' unitVariable='UnitsIndex'/>" +
+                "<variable name='a' type='int' value='1'/><variable name='x' type='int' value='1' online='2'/><variable name='b' type='int' value='1'/>" +
+                "<menu name='offline_root_menu'><ref name='A'/><ref name='B'/></menu>" +
+                "<menu name='A'><ref name='a'/><ref name='A1'/></menu><menu name='A1'><ref name='x'/></menu><menu name='B'><ref name='b'/></menu>" +
+                "<scope name='CWCOMPAREMANAGER'><text name='ButtonCompare'><label en='Compare'/></text></scope></device>");
+            Cm cm = new Cm(true, strModel);
+            string[] rows = { "offline_root_menu", "A", "a", "A1", "x", "B", "b" };
+            Func<string[]> marks = () => Array.ConvertAll(rows, cm.Mark);
+
+            cm.Compare();
+            Assert.Equal(new string[] { Unequal, Unequal, Equal, Unequal, Unequal, Equal, Equal }, marks());
+            cm.Manager.SetValue(enumSDKAccessType.SA_READ, "x", 1);
+            cm.Manager.SetValue(enumSDKAccessType.SA_READ, "a", 2);
+            cm.Compare();
+            Assert.Equal(new string[] { Unequal, Unequal, Unequal, Equal, Equal, Equal, Equal }, marks());
+            cm.Form.Close();
+        }
     }
 }

@@ -92,7 +92,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk {
         /// Index 0 and 1 are the two datasets being compared. Any other index throws.
         /// </summary>
         private object[] m_Value = new object[2];
-        private string[] m_Unit = new string[2];
+        private string[] m_Unit = { "", "" };
         #endregion
 
         #region Proxies
