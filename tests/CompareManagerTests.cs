@@ -176,7 +176,7 @@ namespace Tests
                             value = changes[i + 1];
                             strUnit = (string)changes[i + 2];
                         }
-                    value = value is bool ? Convert.ToByte(value) : value;
+                    value = value is bool ? Convert.ToByte(value) : value;     // observed as 0/1
                     enumSDKVariableType type = value is float ? enumSDKVariableType.SDK_VARIABLE_TYPE_FLOAT :
                         value is int ? enumSDKVariableType.SDK_VARIABLE_TYPE_INTEGER_S32 :
                         value is byte ? enumSDKVariableType.SDK_VARIABLE_TYPE_BOOLEAN_T : enumSDKVariableType.SDK_VARIABLE_TYPE_VISIBLE_STRING;
@@ -245,7 +245,6 @@ namespace Tests
             Cm cm = new Cm(false);
             cm.Mode(enumCompareMode.OfflineFile);
             Label name = cm.F<Label>("lblDataset2File"), hint = cm.F<Label>("lblFileState");
-            Control front = null;
             Func<Control> shown = () => cm.F<Panel>("panelDataset2").Controls[0];
 
             string strValid = cm.Deh(new string('x', 60) + "-a-long-file-name", enumSDKAccessType.SA_WRITE, 3);
@@ -265,8 +264,7 @@ namespace Tests
                 Assert.Equal(bad[i + 1] != null, hint.Visible);
                 if (bad[i + 1] != null)
                     Assert.Equal(bad[i + 1], hint.Text);
-                front = shown();
-                Assert.True(front == cm.F<Control>("lblDataset2NoFile") && front.Text == "No file selected");
+                Assert.True(shown() == cm.F<Control>("lblDataset2NoFile") && shown().Text == "No file selected");
                 Assert.True(name.Text == "" && !cm.F<Button>("btCompare").Enabled);
             }
             cm.Form.Close();
