@@ -192,6 +192,15 @@ namespace CWGuiControls.GenericControl
 
         private GenericControlLink m_Link = null;
 
+        /// <summary>
+        /// The designers make the buttons 20 pixels high, where Mono's own button painting leaves
+        /// the text out (it does not fit its padded text area); the system style draws it.
+        /// </summary>
+        public BaseButton()
+        {
+            FlatStyle = FlatStyle.System;
+        }
+
         #region properties
         public enumSDKAccessType AccessType
         {

@@ -40,7 +40,17 @@ namespace DeviceStandIn
             }
 
             Application.EnableVisualStyles();
-            Form form = CreateWindow(args[0], (Type)s_Controls[args[0]], new SDKManager(strModel), bOnline);
+            SDKManager manager = new SDKManager(strModel);
+            // An installation gives the Save/Restore wizard its export folder in the registry value
+            // its clsDataset reads first; its fallback, Windows' shared documents, is not here. The
+            // DTM's data path stands in, unless a save has already chosen a folder.
+            if (args[0] == "saverestore")
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Landezo+Dradalio\SDKModule\CWSaveRestoreManager"))
+                {
+                    if ((string)key.GetValue("DefaultPath", "") == "")
+                        key.SetValue("DefaultPath", manager.DataPath.TrimEnd('/', '\\'));
+                }
+            Form form = CreateWindow(args[0], (Type)s_Controls[args[0]], manager, bOnline);
             Application.Run(form);
             return 0;
         }
