@@ -3,9 +3,11 @@
 // describes the format). It holds the device's online values and the DTM's offline data set,
 // the menus and the label texts, and computes every SDK answer from them. Callbacks (observer
 // updates, label texts, async status) are delivered later on one background thread, in order,
-// never inside the call that started them, as from a device.
+// never inside the call that started them, as from a device; async status then goes on to the
+// frame's UI thread (see OnFrameThread).
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -90,6 +92,7 @@ namespace DeviceStandIn
         private bool m_PrivateDialogs = true;
         private string m_DataPath;
         private readonly List<string> m_Messages = new List<string>();
+        private ISynchronizeInvoke m_FrameThread;
         #endregion
 
         #region construction and loading
@@ -348,7 +351,24 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// Blocks until every queued callback has been delivered.
+        /// The frame's UI thread (its window), on which the frame calls the modules' async status
+        /// objects; null: they are called on the callback thread.
+        /// </summary>
+        public ISynchronizeInvoke FrameThread
+        {
+            get
+            {
+                return m_FrameThread;
+            }
+            set
+            {
+                m_FrameThread = value;
+            }
+        }
+
+        /// <summary>
+        /// Blocks until every queued callback has been delivered (async status may still be on its
+        /// way to FrameThread).
         /// </summary>
         public void WaitIdle()
         {
@@ -456,13 +476,42 @@ namespace DeviceStandIn
             {
                 Post(delegate
                 {
-                    if (error != null)
+                    OnFrameThread(delegate
                     {
-                        status.ErrorInformation = error;
-                    }
-                    status.Status = (error == null) ? enumSDKAsyncStatus.enumSdkAsync_Success : enumSDKAsyncStatus.enumSdkAsync_Error;
+                        if (error != null)
+                        {
+                            status.ErrorInformation = error;
+                        }
+                        status.Status = (error == null) ? enumSDKAsyncStatus.enumSdkAsync_Success : enumSDKAsyncStatus.enumSdkAsync_Error;
+                    });
                 });
             }
+        }
+
+        /// <summary>
+        /// The modules' status objects act on their controls without marshalling (only observer
+        /// and label callbacks go through their wrappers), as the frame calls them on its UI
+        /// thread: status and WorkerData go on through FrameThread when there is one.
+        /// </summary>
+        private void OnFrameThread(Action action)
+        {
+            ISynchronizeInvoke frame = m_FrameThread;
+            if (frame == null || !frame.InvokeRequired)
+            {
+                action();
+                return;
+            }
+            frame.BeginInvoke((Action)delegate
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("SDKManager: a callback threw: " + e);
+                }
+            }, null);
         }
 
         private void Record(string text)
@@ -979,7 +1028,7 @@ namespace DeviceStandIn
                     Thread.Sleep(20);
                     if (status != null)
                     {
-                        status.WorkerData = workerData;
+                        OnFrameThread(delegate { status.WorkerData = workerData; });
                     }
                 });
             }

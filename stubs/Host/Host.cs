@@ -61,6 +61,7 @@ namespace DeviceStandIn
         public static Form CreateWindow(string strName, Type controlType, SDKManager manager, bool bOnline)
         {
             Form form = new Form();
+            manager.FrameThread = form;
             form.Text = "Host - " + strName;
             form.Width = 760;
             form.Height = 600;

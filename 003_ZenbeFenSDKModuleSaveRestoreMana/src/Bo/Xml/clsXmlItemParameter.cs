@@ -494,8 +494,8 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 							if(pos>=0)
 							{
 								outStr = outStr.Remove(0,pos+1);
+								outStr = "0x" + outStr;
 							}
-							outStr = "0x" + outStr;
 							while(pos-- > 1)
 							{
 								outStr=" "+outStr;
