@@ -18,18 +18,9 @@ using ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container;
 namespace Tests
 {
     /// <summary>
-    /// Mono's forms on several test threads at once can corrupt its native heap; these run alone.
-    /// </summary>
-    [CollectionDefinition("SaveWizard", DisableParallelization = true)]
-    public class SaveWizardCollection
-    {
-    }
-
-    /// <summary>
     /// The save side of the Save/Restore wizard (003) in the host's window: navigation, the file
     /// name, the summary, the save with and without upload, and the rules the saved file rests on.
     /// </summary>
-    [Collection("SaveWizard")]
     public class SaveWizardTests
     {
         const string Step1 = "ctrlDisplayWizardStep1", Step2 = "ctrlDisplayWizardStep2Save", Step4 = "ctrlDisplayWizardStep4";

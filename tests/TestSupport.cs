@@ -6,6 +6,9 @@ using SDKTYPELIBLib;
 using VelmeVel;
 using VelmeVel.Wrappers;
 
+// Mono's Windows Forms hangs now and then when test classes open windows on several threads at once.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>
