@@ -116,7 +116,7 @@ namespace Tests
 
             public void Dispose()
             {
-                if (Form != null)
+                if (Form != null && !Form.IsDisposed)
                     Form.Close();
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Key))
                 {
