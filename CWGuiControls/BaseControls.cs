@@ -269,34 +269,17 @@ namespace CWGuiControls.GenericControl
 
         void IGenericControl.Attach(BaseContainerControl container, IXPComponentManager componentManager)
         {
-            ReleaseLink();
-            m_Link = new GenericControlLink(container, componentManager,
-                null, new OnLabelObserverUpdateDelegate(OnTextUpdate));
-
-            string strKey = GenericControlLink.TextKey(m_enLabelUsage, m_strVariableName, Text);
-            if (strKey.Length > 0)
-                m_Link.ObserveText(m_enAccessType, m_strScope, strKey, enumLabelModuleObserverType.Label);
-        }
-
-        private void OnTextUpdate(int iVariable, enumLabelModuleObserverType enObserver, object newValue)
-        {
-            if (enObserver == enumLabelModuleObserverType.Label)
-                Text = Convert.ToString(newValue);
-        }
-
-        private void ReleaseLink()
-        {
-            if (m_Link != null)
-            {
-                m_Link.Release();
-                m_Link = null;
-            }
+            m_Link = GenericControlLink.AttachText(this, m_Link, container, componentManager,
+                m_enAccessType, m_strScope, m_enLabelUsage, m_strVariableName);
         }
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
-                ReleaseLink();
+            if (disposing && m_Link != null)
+            {
+                m_Link.Release();
+                m_Link = null;
+            }
             base.Dispose(disposing);
         }
     }
@@ -582,34 +565,17 @@ namespace CWGuiControls.GenericControl
 
         void IGenericControl.Attach(BaseContainerControl container, IXPComponentManager componentManager)
         {
-            ReleaseLink();
-            m_Link = new GenericControlLink(container, componentManager,
-                null, new OnLabelObserverUpdateDelegate(OnTextUpdate));
-
-            string strKey = GenericControlLink.TextKey(m_enLabelUsage, m_strVariableName, Text);
-            if (strKey.Length > 0)
-                m_Link.ObserveText(m_enAccessType, m_strScope, strKey, enumLabelModuleObserverType.Label);
-        }
-
-        private void OnTextUpdate(int iVariable, enumLabelModuleObserverType enObserver, object newValue)
-        {
-            if (enObserver == enumLabelModuleObserverType.Label)
-                Text = Convert.ToString(newValue);
-        }
-
-        private void ReleaseLink()
-        {
-            if (m_Link != null)
-            {
-                m_Link.Release();
-                m_Link = null;
-            }
+            m_Link = GenericControlLink.AttachText(this, m_Link, container, componentManager,
+                m_enAccessType, m_strScope, m_enLabelUsage, m_strVariableName);
         }
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
-                ReleaseLink();
+            if (disposing && m_Link != null)
+            {
+                m_Link.Release();
+                m_Link = null;
+            }
             base.Dispose(disposing);
         }
     }
@@ -822,34 +788,17 @@ namespace CWGuiControls.GenericControl
 
         void IGenericControl.Attach(BaseContainerControl container, IXPComponentManager componentManager)
         {
-            ReleaseLink();
-            m_Link = new GenericControlLink(container, componentManager,
-                null, new OnLabelObserverUpdateDelegate(OnTextUpdate));
-
-            string strKey = GenericControlLink.TextKey(m_enLabelUsage, m_strVariableName, Text);
-            if (strKey.Length > 0)
-                m_Link.ObserveText(m_enAccessType, m_strScope, strKey, enumLabelModuleObserverType.Label);
-        }
-
-        private void OnTextUpdate(int iVariable, enumLabelModuleObserverType enObserver, object newValue)
-        {
-            if (enObserver == enumLabelModuleObserverType.Label)
-                Text = Convert.ToString(newValue);
-        }
-
-        private void ReleaseLink()
-        {
-            if (m_Link != null)
-            {
-                m_Link.Release();
-                m_Link = null;
-            }
+            m_Link = GenericControlLink.AttachText(this, m_Link, container, componentManager,
+                m_enAccessType, m_strScope, m_enLabelUsage, m_strVariableName);
         }
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
-                ReleaseLink();
+            if (disposing && m_Link != null)
+            {
+                m_Link.Release();
+                m_Link = null;
+            }
             base.Dispose(disposing);
         }
     }

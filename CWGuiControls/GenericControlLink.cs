@@ -115,6 +115,29 @@ namespace CWGuiControls.GenericControl
         }
 
         /// <summary>
+        /// Links a control that shows the label text of its key (see TextKey); the link of an
+        /// earlier attach is released first.
+        /// </summary>
+        public static GenericControlLink AttachText(Control control, GenericControlLink oldLink,
+            BaseContainerControl container, IXPComponentManager componentManager,
+            enumSDKAccessType enAccess, string strScope, enumSDKLabelUsage enUsage, string strVariable)
+        {
+            if (oldLink != null)
+                oldLink.Release();
+            GenericControlLink link = new GenericControlLink(container, componentManager, null,
+                delegate(int iVariable, enumLabelModuleObserverType enObserver, object newValue)
+                {
+                    if (enObserver == enumLabelModuleObserverType.Label)
+                        control.Text = Convert.ToString(newValue);
+                });
+
+            string strKey = TextKey(enUsage, strVariable, control.Text);
+            if (strKey.Length > 0)
+                link.ObserveText(enAccess, strScope, strKey, enumLabelModuleObserverType.Label);
+            return link;
+        }
+
+        /// <summary>
         /// Observes a text of the label module: the label or the item list of the key in the
         /// scope, in the component manager's language.
         /// </summary>
