@@ -160,6 +160,14 @@ namespace Tests
             Assert.Equal(Thread.CurrentThread.Name, observer.Thread);
             Assert.Equal(Thread.CurrentThread.Name, labels.Thread);
             Assert.Equal(Thread.CurrentThread.Name, ctl.LanguageThread);
+
+            // a call before the control has its window: the handle is not made on the worker
+            TestControl early = new TestControl();
+            ISDKModule earlyWrapper = new CSDKModuleWrapper(early, early);
+            Thread caller = new Thread(delegate () { earlyWrapper.OnLanguageIDChange("de"); });
+            caller.Start();
+            caller.Join();
+            Assert.False(early.IsHandleCreated);
         }
 
         [Fact]

@@ -120,10 +120,9 @@ namespace VelmeVel
                     if (_ControlToInvoke is Control)
                     {
                         Control LabelModule = ((Control)_ControlToInvoke);
-                        // Reading Handle creates the window handle if it does not exist yet, which
-                        // binds it to the calling thread; that check therefore never sees zero in
-                        // practice.
-                        if (LabelModule.Handle != System.IntPtr.Zero)
+                        // Without a window handle there is no thread to post to; the handle is
+                        // not created here, which would bind it to the calling thread.
+                        if (LabelModule.IsHandleCreated)
                         {
                             // BeginInvoke posts the call and returns at once, so the callback runs
                             // later, after this method has returned, and its exceptions are not
@@ -164,7 +163,7 @@ namespace VelmeVel
                     if (_ControlToInvoke is Control)
                     {
                         Control LabelModule = ((Control)_ControlToInvoke);
-                        if (LabelModule.Handle != System.IntPtr.Zero)
+                        if (LabelModule.IsHandleCreated)
                         {
                             if ((LabelModule.InvokeRequired == true))
                             {

@@ -112,10 +112,9 @@ namespace VelmeVel
                     {
                         Control CurrentControl = ((Control)_ControlToInvoke);
 
-                        // Reading Handle creates it on the current thread if needed, so the zero
-                        // test rarely fails; when no invoke is required the update runs directly
-                        // below.
-                        if ((CurrentControl.Handle != System.IntPtr.Zero) && (CurrentControl.InvokeRequired == true))
+                        // Without a window handle, or when no invoke is required, the update runs
+                        // directly below.
+                        if ((CurrentControl.IsHandleCreated) && (CurrentControl.InvokeRequired == true))
                         {
                             bContinue = false;
                             object[] aobjEventArgs = new object[2] { hObserver, objNewValue };

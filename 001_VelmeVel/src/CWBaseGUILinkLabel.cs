@@ -293,10 +293,13 @@ namespace VelmeVel
                         {
                             // An empty program name hands the argument to the shell, which opens
                             // it with the associated application.
+                            Process process;
                             if (strProgram != string.Empty)
-                                Process.Start(strProgram, strArgument);
+                                process = Process.Start(strProgram, strArgument);
                             else
-                                Process.Start(strArgument);
+                                process = Process.Start(strArgument);
+                            if (process != null)
+                                process.Dispose();
                         }
                         catch (Exception ex)
                         {

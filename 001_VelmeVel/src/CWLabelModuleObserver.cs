@@ -169,17 +169,17 @@ namespace VelmeVel
                     // it works even when the module does not support ISDKLabelModule2.
                     if( SDKLabelModule != null && obsData.Handle <= 0 )
                     {
-                        // The result of the label start is not checked, so the label case reports
-                        // success whenever the module is present.
-                        SDKLabelModule.StartLabelObservation( LabelModuleHandle, 
+                        if( SDKLabelModule.StartLabelObservation( LabelModuleHandle, 
                                                               m_enAccess, 
                                                               m_ParameterName, 
                                                               CurrentLanguage,
                                                               m_Scope,
                                                               0,
-                                                              out lHandle );
-                        obsData.Handle = lHandle; 
-                        bRet = true;
+                                                              out lHandle ) == 0 )
+                        {
+                            obsData.Handle = lHandle; 
+                            bRet = true;
+                        }
                     }
 
                     break;

@@ -103,7 +103,7 @@ namespace VelmeVel.Wrappers
             {
                 // Null control, missing handle or already being on the owner thread all fall
                 // through to a direct call on the current thread.
-                if ((ControlToInvoke != null) && (ControlToInvoke.Handle != System.IntPtr.Zero) && (ControlToInvoke.InvokeRequired == true))
+                if ((ControlToInvoke != null) && (ControlToInvoke.IsHandleCreated) && (ControlToInvoke.InvokeRequired == true))
                 {
                     object[] aobjEventArgs = new object[2] { strBusID, enStatus };
                     // The call is posted asynchronously; any exception it raises surfaces on the
@@ -124,7 +124,7 @@ namespace VelmeVel.Wrappers
         {
             try
             {
-                if ((ControlToInvoke != null) && (ControlToInvoke.Handle != System.IntPtr.Zero) && (ControlToInvoke.InvokeRequired == true))
+                if ((ControlToInvoke != null) && (ControlToInvoke.IsHandleCreated) && (ControlToInvoke.InvokeRequired == true))
                 {
                     ControlToInvoke.BeginInvoke(new delUnlockGUI(_MainSDKModule.UnlockGUI));
                 }
@@ -162,7 +162,7 @@ namespace VelmeVel.Wrappers
         {
             try
             {
-                if ((ControlToInvoke != null) && (ControlToInvoke.Handle != System.IntPtr.Zero) && (ControlToInvoke.InvokeRequired == true))
+                if ((ControlToInvoke != null) && (ControlToInvoke.IsHandleCreated) && (ControlToInvoke.InvokeRequired == true))
                 {
                     ControlToInvoke.BeginInvoke(new delDisconnect(_MainSDKModule.Disconnect));
                 }
@@ -181,7 +181,7 @@ namespace VelmeVel.Wrappers
         {
             try
             {
-                if ((ControlToInvoke != null) && (ControlToInvoke.Handle != System.IntPtr.Zero) && (ControlToInvoke.InvokeRequired == true))
+                if ((ControlToInvoke != null) && (ControlToInvoke.IsHandleCreated) && (ControlToInvoke.InvokeRequired == true))
                 {
                     object[] aobjEventArgs = new object[1] { objData };
                     ControlToInvoke.BeginInvoke(new delSetPersistentData(_MainSDKModule.SetPersistentData), aobjEventArgs);
@@ -263,7 +263,7 @@ namespace VelmeVel.Wrappers
         {
             try
             {
-                if ((ControlToInvoke != null) && (ControlToInvoke.Handle != System.IntPtr.Zero) && (ControlToInvoke.InvokeRequired == true))
+                if ((ControlToInvoke != null) && (ControlToInvoke.IsHandleCreated) && (ControlToInvoke.InvokeRequired == true))
                 {
                     object[] aobjEventArgs = new object[4] { strModuleID, lFunctionId, strInitialization, pSDKManager };
                     // Initialization is posted asynchronously, so the module may not be
@@ -300,7 +300,7 @@ namespace VelmeVel.Wrappers
         {
             try
             {
-                if ((ControlToInvoke != null) && (ControlToInvoke.Handle != System.IntPtr.Zero) && (ControlToInvoke.InvokeRequired == true))
+                if ((ControlToInvoke != null) && (ControlToInvoke.IsHandleCreated) && (ControlToInvoke.InvokeRequired == true))
                 {
                     object[] aobjEventArgs = new object[1] { strNewLanguageID };
                     ControlToInvoke.BeginInvoke(new delOnLanguageIDChange(_MainSDKModule.OnLanguageIDChange), aobjEventArgs);
@@ -334,7 +334,7 @@ namespace VelmeVel.Wrappers
         {
             try
             {
-                if ((ControlToInvoke != null) && (ControlToInvoke.Handle != System.IntPtr.Zero) && (ControlToInvoke.InvokeRequired == true))
+                if ((ControlToInvoke != null) && (ControlToInvoke.IsHandleCreated) && (ControlToInvoke.InvokeRequired == true))
                 {
                     ControlToInvoke.BeginInvoke(new delLockGUI(_MainSDKModule.LockGUI));
                 }
