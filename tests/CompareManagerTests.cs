@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
+using System.Xml;
 using C1.Win.C1FlexGrid;
 using ComponentAce.Compression.Libs.zlib;
 using DeviceStandIn;
@@ -13,6 +14,7 @@ using VelmeVel;
 using Xunit;
 using ZenbeFen.SDKModule.CompareManager.Bo.Data;
 using ZenbeFen.SDKModule.CompareManager.Bo.Sdk;
+using ZenbeFen.SDKModule.CompareManager.Bo.Xml;
 using ZenbeFen.SDKModule.CompareManager.Ui.Container;
 using SR = ZenbeFen.SDKModule.SaveRestoreManager.Bo;
 
@@ -252,6 +254,8 @@ namespace Tests
             Assert.True(name.Text.StartsWith("cmp-xxx") && name.Text.EndsWith("name.deh") && name.Text.Contains(" ... "));
             Assert.Equal(strValid, cm.F<ToolTip>("toolTip").GetToolTip(name));
             Assert.True(shown() == name && !hint.Visible && cm.F<Button>("btCompare").Enabled);
+            cm.Choose(1, cm.Deh("greek", enumSDKAccessType.SA_WRITE, 3, "DisplayText", "Δεξαμενή 1", ""));
+            Assert.True(shown() == name && !hint.Visible && name.Text == "cmp-greek.deh");
 
             string strDevice = "<UDLRoot><Device Manufacturer=\"99\" DeviceID=\"4660\" DeviceRev=\"3\"/></UDLRoot>";
             string[] bad = { RawFile("hash", "<UDLRoot/>" + new string('0', 32), true), "The file is damaged (checksum error)",
@@ -307,6 +311,44 @@ namespace Tests
                 new string[] { cm.Cell("Vollabgleich", 1), cm.Cell("Anzeigesprache", 0), cm.Mark("Vollabgleich"), cm.Mark("Verhalten bei Störung") });
             Assert.True(cm.Usable);
             cm.Form.Close();
+        }
+
+        [Fact]
+        public void ConnectionChangeDuringACompareLeavesItLocked()
+        {
+            Cm cm = new Cm(false);
+            cm.Mode(enumCompareMode.OfflineFile);
+            cm.Choose(1, cm.Deh("run", enumSDKAccessType.SA_WRITE, 3));
+            cm.Compare(false);
+            cm.Click("Online");
+            Assert.False(cm.F<Button>("btCompare").Enabled);
+            Assert.True(Support.Until(() => cm.Usable && cm.F<Button>("btCompare").Enabled));
+            cm.Form.Close();
+        }
+
+        [Fact]
+        public void ReadOfAVariableTheDeviceCannotObserveEndsTheCompare()
+        {
+            Cm cm = new Cm(true);
+            clsVariableItemArray items = cm.F<clsDataset>("m_Dataset").VariableItemArray;
+            // the last row's variable becomes one the device does not know
+            items[items.Count - 1] = new clsVariableItem("ghost", "Ghost", 2, enumMenuItemType.Variable, cm.Ctl.ComponentManager);
+            cm.Compare();
+            Assert.True(cm.Usable);
+            cm.Form.Close();
+        }
+
+        [Fact]
+        public void FileValuesOfByteArraysAndLargeUnsignedsAreRead()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<V><Variable Identifier='v' Validity='true'><val_ByteArrayValue>01 02</val_ByteArrayValue></Variable>" +
+                        "<Variable Identifier='u' Validity='true'><val_U32Value>4294967295</val_U32Value></Variable></V>");
+            clsXmlParameterValue bytes = new clsXmlParameterValue((XmlElement)doc.DocumentElement.ChildNodes[0]);
+            clsXmlParameterValue large = new clsXmlParameterValue((XmlElement)doc.DocumentElement.ChildNodes[1]);
+            Assert.True(bytes.Valid && large.Valid);
+            Assert.Equal("01 02", bytes.Value);
+            Assert.Equal("4294967295", large.Value.ToString());
         }
 
         [Fact]

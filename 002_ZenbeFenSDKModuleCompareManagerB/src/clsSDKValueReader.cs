@@ -131,6 +131,12 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo {
 enumSDKStdAttributeObserver.enum_StdAttributeUnitString
                                 ));
                         }
+                        if (!bFinished) {
+                            // The observer could not be registered: the reader is idle again.
+                            lock (m_CurrentIndexLock) {
+                                m_CurrentIndex = -1;
+                            }
+                        }
                     } else {
                         // Non-variable items are skipped by recursion. A long run of menus deepens
                         // the call stack.
@@ -171,7 +177,11 @@ enumSDKStdAttributeObserver.enum_StdAttributeUnitString
                         m_ComponentManager.RemoveComponent(iVariableIndex.ToString());
                     }
                     c.SetValue(CompareDataSet, m_ParameterValue, m_ParameterUnit);
-                    this.ReadNextVariable();
+                    if (!this.ReadNextVariable()) {
+                        if (OnDataReaderFinished != null) {
+                            OnDataReaderFinished(this, false);
+                        }
+                    }
                 }
             }
         }

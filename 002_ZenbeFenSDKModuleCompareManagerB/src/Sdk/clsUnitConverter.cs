@@ -58,8 +58,8 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk
     {
       bool returnvalue = false;
       CWLabelModuleObserver observer=null;
-      observer = new CWLabelModuleObserver(enumSDKAccessType.enumSdkAccess_DTM, "GLOBAL", m_UnitEnumVariable , this, m_SDKVariableId, enumLabelModuleObserverType.EnumItemList);
       m_SDKVariableId=CWGuiControls.GenericControl.SDKComponentObserverDesc.GetNextId();
+      observer = new CWLabelModuleObserver(enumSDKAccessType.enumSdkAccess_DTM, "GLOBAL", m_UnitEnumVariable , this, m_SDKVariableId, enumLabelModuleObserverType.EnumItemList);
       returnvalue=m_ComponentManager.AddComponent(m_SDKVariableId.ToString(), observer);
       return returnvalue;
     }
@@ -195,8 +195,8 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk
             break;
           case 3:
             CWSingleObserver observer=null;
-            observer = new CWSingleObserver( enumSDKAccessType.enumSdkAccess_DTM,  m_UnitVariable,  this, m_SDKVariableId, enumSDKStdAttributeObserver.enumSdkAttribute_Value);
             m_SDKVariableId=CWGuiControls.GenericControl.SDKComponentObserverDesc.GetNextId();
+            observer = new CWSingleObserver( enumSDKAccessType.enumSdkAccess_DTM,  m_UnitVariable,  this, m_SDKVariableId, enumSDKStdAttributeObserver.enumSdkAttribute_Value);
             success=m_ComponentManager.AddComponent(m_SDKVariableId.ToString(), observer);
             break;
           default:

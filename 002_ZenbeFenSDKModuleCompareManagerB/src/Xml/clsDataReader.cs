@@ -172,12 +172,12 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Xml {
         public bool CheckFileHash() {
             bool bSuccess = false;
             if (m_XmlData != "") {
-                // Each char is narrowed to one byte. A char above 255 makes Convert.ToByte throw.
+                // Each char is narrowed to one byte; a char above 255 keeps its low byte.
                 // The hash is computed over these bytes, not over UTF-8.
                 byte[] data = new byte[m_XmlData.Length];
                 int iStrCount;
                 for (iStrCount = 0; iStrCount < m_XmlData.Length; iStrCount++) {
-                    data[iStrCount] = Convert.ToByte(m_XmlData[iStrCount]);
+                    data[iStrCount] = (byte)m_XmlData[iStrCount];
                 }
                 StringBuilder sb = new StringBuilder();
                 MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();

@@ -87,15 +87,15 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Xml {
                                 converter = TypeDescriptor.GetConverter(typeof(double));
                                 break;
                             case enumExportType.val_EDDDuration:
-                                // Duration and all integer widths are parsed as int. A U32 value
-                                // above int.MaxValue therefore throws.
+                                // Duration and the integer widths up to I32 are parsed as int; U32
+                                // as uint.
                                 converter = TypeDescriptor.GetConverter(typeof(int));
                                 break;
                             case enumExportType.val_EDDTimeValue:
                                 converter = TypeDescriptor.GetConverter(typeof(double));
                                 break;
                             case enumExportType.val_ByteArrayValue:
-                                converter = TypeDescriptor.GetConverter(typeof(byte[]));
+                                converter = TypeDescriptor.GetConverter(typeof(string));
                                 break;
                             case enumExportType.val_DoubleValue:
                                 converter = TypeDescriptor.GetConverter(typeof(double));
@@ -122,7 +122,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Xml {
                                 converter = TypeDescriptor.GetConverter(typeof(int));
                                 break;
                             case enumExportType.val_U32Value:
-                                converter = TypeDescriptor.GetConverter(typeof(int));
+                                converter = TypeDescriptor.GetConverter(typeof(uint));
                                 break;
                             case enumExportType.val_Unknown:
                                 converter = null;

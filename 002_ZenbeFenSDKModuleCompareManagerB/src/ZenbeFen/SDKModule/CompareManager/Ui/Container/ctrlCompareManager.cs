@@ -1579,6 +1579,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
             btCompare.Handling = enumHandling.Disabled;
             btDataset1SelectFile.Enabled = false;
             btDataset2SelectFile.Enabled = false;
+            m_CompareActive = true;
             panelCompare.Visible = true;
             panelCompare.Refresh();
 
