@@ -352,6 +352,24 @@ namespace Tests
             w.Form.Close();
         }
 
+        /// <summary>
+        /// Values as the save writes them: text above code point 255 (in the checksum too), an
+        /// unsigned 32-bit value above Int32.MaxValue, and a byte array, whose text is kept.
+        /// </summary>
+        [Theory]
+        [InlineData("DisplayText", "val_StringValue", "Бак 1", "Бак 1")]
+        [InlineData("OutputDamping", "val_U32Value", "3000000000", 3000000000u)]
+        [InlineData("DisplayText", "val_ByteArrayValue", "0A1B", "0A1B")]
+        public void TheFilesValuesAreRestored(string strVariable, string strElement, string strText, object expected)
+        {
+            Wizard w = new Wizard(Model("<variable name=\"OutputDamping\" type=\"int\"", "<variable name=\"OutputDamping\" type=\"uint\""), false);
+            w.ToStep4(SaveFile(w.Manager, 3, 3, new string[0], new Fragment("<Variable Identifier=\"" + strVariable + "\" Validity=\"True\"><" +
+                strElement + ">" + strText + "</" + strElement + "></Variable>")), false);
+            w.Start(enumSaveRestoreStatus.ImportFinshedSuccessful);
+            Assert.Equal(expected, w.Offline(strVariable));
+            w.Form.Close();
+        }
+
         [Fact]
         public void ImportSkipsWhatTheFileLacksAndWritesOnlyTheDownloadMenu()
         {

@@ -40,9 +40,15 @@ namespace Tests
             public ctrlSaveRestoreManagerWizard Control;
             public clsDataset Dataset;
 
-            public Wizard(bool bOnline, string strConfiguration = null, bool bOpen = true)
+            public Wizard(bool bOnline, string strConfiguration = null, bool bOpen = true, Func<string, string> model = null)
             {
                 Directory.CreateDirectory(Dir);
+                if (model != null)
+                {
+                    using (StreamReader reader = new StreamReader(typeof(SDKManager).Assembly.GetManifestResourceStream("DeviceStandIn.DeviceModel.xml")))
+                        File.WriteAllText(Path.Combine(Dir, "model.xml"), model(reader.ReadToEnd()));
+                    Manager = new SDKManager(Path.Combine(Dir, "model.xml"));
+                }
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Key))
                 {
                     m_strOldFolder = (string)key.GetValue("DefaultPath", null);
@@ -330,6 +336,28 @@ namespace Tests
                     Assert.Equal(new string[] { "LockGUI (1)", "UnlockGUI (0)" }, w.Manager.Messages.ToArray());
                 else
                     Assert.StartsWith("ErrorMessage: Save/Restore: The file could not be saved: Could not find a part of the path", w.Manager.Messages[0]);
+            }
+        }
+
+        /// <summary>
+        /// A method in a submenu is skipped as one at the top level is, and text above code point
+        /// 255 is saved (the checksum narrows each char to a byte, as the restore checks it).
+        /// </summary>
+        [Fact]
+        public void SaveSkipsAMethodInASubmenuAndKeepsTextBeyondLatin1()
+        {
+            using (Wizard w = new Wizard(false, null, true, m => m.Replace("<ref name=\"DisplayText\"/>", "<ref name=\"__DDC__INVOKEFUNCTIONID\"/><ref name=\"DisplayText\"/>")))
+            {
+                w.Manager.SetValue(enumSDKAccessType.SA_WRITE, "DisplayText", "Бак 1");
+                w.Click(Step1, "chkSaveUpload");
+                string strFile = w.SaveAs("method.deh");
+                w.Click("btNext");
+                w.Click("btNext");
+                w.Click("btSave");
+                Assert.True(Support.Until(() => w.F<Label>(Step4, "lblActionInfo").Text == Saved && w.F<Button>("btSave").Enabled));
+                string strXml = Deh(strFile);
+                Assert.Contains("<val_StringValue>Бак 1</val_StringValue>", strXml);
+                Assert.Contains("Identifier=\"DisplayLanguage\"", strXml);
             }
         }
 

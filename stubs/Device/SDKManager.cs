@@ -619,6 +619,7 @@ namespace DeviceStandIn
             { "float", new KeyValuePair<Type, enumSDKVariableType>(typeof(float), enumSDKVariableType.SDK_VARIABLE_TYPE_FLOAT) },
             { "double", new KeyValuePair<Type, enumSDKVariableType>(typeof(double), enumSDKVariableType.SDK_VARIABLE_TYPE_EDD_FLOAT) },
             { "int", new KeyValuePair<Type, enumSDKVariableType>(typeof(int), enumSDKVariableType.SDK_VARIABLE_TYPE_INTEGER_S32) },
+            { "uint", new KeyValuePair<Type, enumSDKVariableType>(typeof(uint), enumSDKVariableType.SDK_VARIABLE_TYPE_UNSIGNED_U32) },
             { "enum", new KeyValuePair<Type, enumSDKVariableType>(typeof(int), enumSDKVariableType.SDK_VARIABLE_TYPE_ENUMERATED) },
             { "string", new KeyValuePair<Type, enumSDKVariableType>(typeof(string), enumSDKVariableType.SDK_VARIABLE_TYPE_VISIBLE_STRING) },
             { "bool", new KeyValuePair<Type, enumSDKVariableType>(typeof(byte), enumSDKVariableType.SDK_VARIABLE_TYPE_BOOLEAN_T) }

@@ -215,8 +215,9 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 						
 						if (m_ExportMenuItem.StartExport()==false)
 						{
-							if (OnMenuItemFinished != null)
-								OnMenuItemFinished(this, false);
+							// A child that does not start (a method or unknown item) is skipped,
+							// as clsExport skips one at the top level.
+							OnSubMenuItemFinished(m_ExportMenuItem, true);
 						}	
 					}
 				}
@@ -323,8 +324,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 						
 					if (m_ExportMenuItem.StartExport()==false)
 					{
-						if (OnMenuItemFinished != null)
-							OnMenuItemFinished(this, false);
+						OnSubMenuItemFinished(m_ExportMenuItem, true);
 					}
 				}
 				else

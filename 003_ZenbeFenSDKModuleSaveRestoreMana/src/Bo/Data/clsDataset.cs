@@ -232,8 +232,8 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data
             string path = ""; 
             int hr = 0;
           
-            // Get the shared documents folder path.
-            StringBuilder sb = new StringBuilder();
+            // Get the shared documents folder path; the call writes up to MAX_PATH (260) characters.
+            StringBuilder sb = new StringBuilder(260);
             try
             {
               // A failure of the native call is treated like a nonzero HRESULT, so the C: drive is

@@ -206,10 +206,11 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
             bool bReturn = false;
             if ("" != m_XmlData)
             {
+                // Each char is narrowed to its low byte, as clsDataWriter hashes it.
                 byte[] sData = new byte[m_XmlData.Length];
                 for (int i = 0; i < m_XmlData.Length; i++)
                 {
-                    sData[i] = Convert.ToByte(m_XmlData[i]);
+                    sData[i] = (byte)m_XmlData[i];
                 }
 
                 StringBuilder hexString = new StringBuilder();

@@ -208,9 +208,11 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 			MD5CryptoServiceProvider md5Hasher = new MD5CryptoServiceProvider();
 			byte[] sData = new byte[strFileContent.Length];
 			char[] sChars = strFileContent.ToCharArray();
+			// Each char is narrowed to its low byte, as clsDataReader checks it: a char above code
+			// point 255 does not throw, and text without one hashes as before.
 			for (int i=0;i<sChars.Length;i++)
 			{
-				sData[i]=Convert.ToByte(strFileContent[i]);
+				sData[i]=(byte)strFileContent[i];
 			}
 			byte[] hashedDataBytes = md5Hasher.ComputeHash(sData);
 			for (int i=0;i<hashedDataBytes.Length;i++)

@@ -50,12 +50,12 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 		{
 			get
 			{
+				string fragment = base.XmlFragment;
 				for (int i=0;i<m_ParameterList.Count;i++)
 				{
-					AddToXmlFragment(((clsXmlItem)m_ParameterList[i]).XmlFragment + "\n");
+					fragment += ((clsXmlItem)m_ParameterList[i]).XmlFragment + "\n";
 				}
-				AddToXmlFragment("</DataBlock>");
-				return base.XmlFragment;
+				return fragment + "</DataBlock>";
 			}
 		}
         #endregion

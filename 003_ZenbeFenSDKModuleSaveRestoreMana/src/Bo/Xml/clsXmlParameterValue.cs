@@ -117,9 +117,11 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 								conv = TypeDescriptor.GetConverter(typeof(System.Double));
 								break;
 							}
+							// The text is kept as it stands, as octet strings are; there is no
+							// converter from a string to a byte array.
 							case enumExportType.val_ByteArrayValue: 
 							{
-								conv = TypeDescriptor.GetConverter(typeof(System.Byte[]));
+								conv = TypeDescriptor.GetConverter(typeof(System.String));
 								break;
 							}
 							case enumExportType.val_DoubleValue: 
@@ -132,8 +134,8 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 								conv = TypeDescriptor.GetConverter(typeof(System.Single));
 								break;
 							}
-							// All integer kinds are read as Int32, unsigned ones included, so a
-							// U32 above Int32.MaxValue will not fit.
+							// The integer kinds are read as Int32, except U32, which is read as
+							// Int64 so that values above Int32.MaxValue fit.
 							case enumExportType.val_I8Value: 
 							{
 								conv = TypeDescriptor.GetConverter(typeof(System.Int32));
@@ -166,7 +168,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 							}
 							case enumExportType.val_U32Value: 
 							{
-								conv = TypeDescriptor.GetConverter(typeof(System.Int32));
+								conv = TypeDescriptor.GetConverter(typeof(System.Int64));
 								break;
 							}
 							case enumExportType.val_Unknown: 

@@ -202,9 +202,8 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 
 		protected override void OnActivateControl()
 		{
-			// Ready only needs a non-empty name here; a later validation event can still revoke it
-			// for an invalid file.
-			SetWizardReadyFlag(Dataset.LoadFileName!="");		
+			// Ready needs a file that passed the checks; no validation event comes on reactivation.
+			SetWizardReadyFlag(Dataset.LoadFileName!="" && Dataset.LoadFileValidationState == enumLoadFileValidationState.ValidFile);		
 		}
 
 		protected override void OnInactivateControl()
