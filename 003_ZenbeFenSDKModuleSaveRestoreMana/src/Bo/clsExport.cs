@@ -620,7 +620,11 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
             }
             else
             {
-                // The failure of any single item ends the whole export with FinishedFail.
+                // The failure of any single item ends the whole export with FinishedFail. The
+                // failed item is released here, as the next state releases a finished one.
+                m_ExportMenuItem.OnMenuItemFinished -= new DelegateOnMenuItemFinished(OnMenuItemFinished);
+                m_ExportMenuItem.Dispose();
+                m_ExportMenuItem = null;
                 this.StartNewState(enumExportState.FinishedFail);
             }
         }

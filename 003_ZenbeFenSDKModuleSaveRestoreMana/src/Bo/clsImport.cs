@@ -181,6 +181,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 			{
                 m_ImportMenuItem.OnMenuItemFinished -= new DelegateOnMenuItemFinished(OnMenuItemFinished);
 				m_ImportMenuItem.Dispose();
+				m_ImportMenuItem = null;
 			}
 
 			// All items have been processed, so the import goes to download or to success.
@@ -348,6 +349,10 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 			}
 			else
 			{				
+				// The failed item is released here, as the next state releases a finished one.
+				m_ImportMenuItem.OnMenuItemFinished -= new DelegateOnMenuItemFinished(OnMenuItemFinished);
+				m_ImportMenuItem.Dispose();
+				m_ImportMenuItem = null;
 				StartNewState(enumImportState.FinishedFail);
 			}
 		}

@@ -224,6 +224,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data
           if (regkey != null)
           {
             m_DefaultPath = (string)regkey.GetValue("DefaultPath", "");
+            regkey.Close();
           }
           
           
@@ -288,13 +289,14 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data
       { 
         if (m_SaveFile == "")
         {
-          // Date and time come from two separate DateTime.Now reads, so a call made right at
-          // midnight can mix two days.
+          // Date and time come from one DateTime.Now read, so a call right at midnight does not
+          // mix two days.
+          DateTime now = DateTime.Now;
           m_SaveFile = m_DeviceTag 
             + @"_" 
-            + DateTime.Now.ToString("yyyy-MM-dd") 
+            + now.ToString("yyyy-MM-dd") 
             + "_" 
-            + DateTime.Now.ToString("HH-mm-ss") 
+            + now.ToString("HH-mm-ss") 
             + ".deh";
           
           // cut out all invalid file characters
@@ -339,6 +341,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data
             if (regkey != null)
             {
               regkey.SetValue("DefaultPath", path);
+              regkey.Close();
             }                                     
           }
           catch
@@ -379,6 +382,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Data
               if (regkey != null)
               {
                 regkey.SetValue("DefaultPath", path);
+                regkey.Close();
               }                                     
             }
             catch

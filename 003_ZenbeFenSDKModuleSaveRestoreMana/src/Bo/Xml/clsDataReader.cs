@@ -96,9 +96,10 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
             // Datei komplett einlesen
             FileInfo fi = new FileInfo(m_FileName);
             byInhalt = new byte[fi.Length];
-            FileStream fs = File.OpenRead(m_FileName);
-            fs.Read(byInhalt, 0, byInhalt.Length);
-            fs.Close();
+            using (FileStream fs = File.OpenRead(m_FileName))
+            {
+                fs.Read(byInhalt, 0, byInhalt.Length);
+            }
             bReturn = true;
 
             // entzippen

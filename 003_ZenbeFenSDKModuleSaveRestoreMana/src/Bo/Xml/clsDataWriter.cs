@@ -103,9 +103,10 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 				byOut = encoding.GetBytes(m_WriteData);
 				try
 				{
-					FileStream fs = File.Create(m_FileName + ".xml");
-					fs.Write(byOut, 0, byOut.Length);
-					fs.Close();
+					using (FileStream fs = File.Create(m_FileName + ".xml"))
+					{
+						fs.Write(byOut, 0, byOut.Length);
+					}
 				}
 				catch
 				{
@@ -156,9 +157,10 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 			try
 			{
 				Zip(byOut, ref byTarget);
-				FileStream fs = File.Create(m_FileName);
-				fs.Write(byTarget, 0, byTarget.Length);
-				fs.Close();
+				using (FileStream fs = File.Create(m_FileName))
+				{
+					fs.Write(byTarget, 0, byTarget.Length);
+				}
 				bReturn=true;
 			}
 			catch(Exception exc)

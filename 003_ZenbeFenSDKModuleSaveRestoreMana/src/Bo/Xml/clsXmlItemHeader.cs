@@ -68,7 +68,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 			strTemplate = strTemplate.Replace("$SessionDescription$", "");
 			strTemplate = strTemplate.Replace("$UserLevel$", dataset.UserLevel.ToString());
 			strTemplate = strTemplate.Replace("$UserName$", "");
-			strTemplate = strTemplate.Replace("$DeviceName$", dataset.DeviceName);
+			strTemplate = strTemplate.Replace("$DeviceName$", SecurityElement.Escape(dataset.DeviceName));
 			strTemplate = strTemplate.Replace("$Vendor$", "Sample Vendor");
 			strTemplate = strTemplate.Replace("$Version$", dataset.DeviceVersion.ToString());
 			strTemplate = strTemplate.Replace("$Manufacturer$", dataset.DeviceManufacturerId.ToString());

@@ -227,6 +227,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 				// dataset will update the filename and updates the view
 				Dataset.LoadFileName = dlg.FileName;
 			}
+			dlg.Dispose();
 		}
 
 		private void OnLoadFileValidationState(object source, enumLoadFileValidationState newstate)

@@ -168,6 +168,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 				// storing the name.
 				lblPath.Text = Dataset.SaveFileName;
 			}
+			dlg.Dispose();
 		}
 
 	}
