@@ -103,9 +103,10 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 				byOut = encoding.GetBytes(m_WriteData);
 				try
 				{
-					FileStream fs = File.Create(m_FileName + ".xml");
-					fs.Write(byOut, 0, byOut.Length);
-					fs.Close();
+					using (FileStream fs = File.Create(m_FileName + ".xml"))
+					{
+						fs.Write(byOut, 0, byOut.Length);
+					}
 				}
 				catch
 				{
@@ -156,9 +157,10 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 			try
 			{
 				Zip(byOut, ref byTarget);
-				FileStream fs = File.Create(m_FileName);
-				fs.Write(byTarget, 0, byTarget.Length);
-				fs.Close();
+				using (FileStream fs = File.Create(m_FileName))
+				{
+					fs.Write(byTarget, 0, byTarget.Length);
+				}
 				bReturn=true;
 			}
 			catch(Exception exc)
@@ -208,9 +210,11 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 			MD5CryptoServiceProvider md5Hasher = new MD5CryptoServiceProvider();
 			byte[] sData = new byte[strFileContent.Length];
 			char[] sChars = strFileContent.ToCharArray();
+			// Each char is narrowed to its low byte, as clsDataReader checks it: a char above code
+			// point 255 does not throw, and text without one hashes as before.
 			for (int i=0;i<sChars.Length;i++)
 			{
-				sData[i]=Convert.ToByte(strFileContent[i]);
+				sData[i]=(byte)strFileContent[i];
 			}
 			byte[] hashedDataBytes = md5Hasher.ComputeHash(sData);
 			for (int i=0;i<hashedDataBytes.Length;i++)
