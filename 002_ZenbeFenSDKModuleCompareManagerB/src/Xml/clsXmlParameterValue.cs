@@ -88,7 +88,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Xml {
                                 break;
                             case enumExportType.val_EDDDuration:
                                 // Duration and the integer widths up to I32 are parsed as int; U32
-                                // as uint.
+                                // as long, so that values above int.MaxValue fit.
                                 converter = TypeDescriptor.GetConverter(typeof(int));
                                 break;
                             case enumExportType.val_EDDTimeValue:
@@ -122,7 +122,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Xml {
                                 converter = TypeDescriptor.GetConverter(typeof(int));
                                 break;
                             case enumExportType.val_U32Value:
-                                converter = TypeDescriptor.GetConverter(typeof(uint));
+                                converter = TypeDescriptor.GetConverter(typeof(long));
                                 break;
                             case enumExportType.val_Unknown:
                                 converter = null;
