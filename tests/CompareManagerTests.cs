@@ -21,7 +21,7 @@ using SR = ZenbeFen.SDKModule.SaveRestoreManager.Bo;
 namespace Tests
 {
     /// <summary>
-    /// The Compare Manager (002) in the host's window: its four compare modes, the checks of a
+    /// The Compare Manager in the host's window: its four compare modes, the checks of a
     /// chosen file and the unit conversion.
     /// </summary>
     public class CompareManagerTests
@@ -153,7 +153,7 @@ namespace Tests
             }
 
             /// <summary>
-            /// A .deh file as the Save/Restore wizard writes it (003's clsDataWriter): the values of
+            /// A .deh file as the Save/Restore wizard writes it (its clsDataWriter): the values of
             /// the parameters in the device's data set of the access type, then the changes given
             /// as name, value, unit.
             /// </summary>

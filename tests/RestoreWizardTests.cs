@@ -14,7 +14,7 @@ using ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container;
 namespace Tests
 {
     /// <summary>
-    /// The restore side of the Save/Restore wizard (003) in the host's window: the file checks of
+    /// The restore side of the Save/Restore wizard in the host's window: the file checks of
     /// step 2, data set and download mode of step 3, the summary and the warnings of step 4, and the
     /// import (clsImport) writing the file's parameters and downloading them to the device.
     /// </summary>
@@ -62,7 +62,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// A .deh file written as the wizard's save writes it (003 clsDataWriter): the header of the
+        /// A .deh file written as the wizard's save writes it (clsDataWriter): the header of the
         /// stand-in's device with the given revisions, the extra fragments, and the variables (the
         /// download menu's by default) with the stand-in's offline values.
         /// </summary>

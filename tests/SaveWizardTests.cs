@@ -18,7 +18,7 @@ using ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container;
 namespace Tests
 {
     /// <summary>
-    /// The save side of the Save/Restore wizard (003) in the host's window: navigation, the file
+    /// The save side of the Save/Restore wizard in the host's window: navigation, the file
     /// name, the summary, the save with and without upload, and the rules the saved file rests on.
     /// </summary>
     public class SaveWizardTests

@@ -13,7 +13,7 @@ using ZenbeFen.JobManager;
 namespace Tests
 {
     /// <summary>
-    /// The base library (001): observers, link label, wrappers and the base control, joined to the
+    /// The base library (VelmeVel): observers, link label, wrappers and the base control, joined to the
     /// device stand-in through a control initialized via ISDKModule.
     /// </summary>
     public class VelmeVelTests
