@@ -35,11 +35,11 @@ namespace DiagControlsEHPB0
         using (RegistryKey key = ctrl.CreateSubKey("Version"))
         {
           Version version = t.Assembly.GetName().Version;
-          var v = String.Format("{0}.{1}", version.Major, version.Minor);
+          var versionText = String.Format("{0}.{1}", version.Major, version.Minor);
           // An assembly version of 0.0 is registered as 1.0, so the Version key never reads 0.0.
-          if (v == "0.0")
-            v = "1.0";
-          key.SetValue("", v);
+          if (versionText == "0.0")
+            versionText = "1.0";
+          key.SetValue("", versionText);
         }
       }
     }
