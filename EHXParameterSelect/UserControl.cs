@@ -6,10 +6,7 @@ using GenericParameterSelect;
 
 namespace EHXParameterSelect
 {	
-	/// <summary>
-	/// Must match ClassId, since registration keys are built from this GUID.
-	/// </summary>
-	[Guid("055AEE1F-0EFB-4605-9F65-F4C438D145BF")]	
+	[Guid(UserControl.ClassId)]	
 	public class UserControl : GenericParameterSelect.UserControl
 	{
 		#region Class data
