@@ -5,7 +5,7 @@ using DiagControls;
 namespace DiagControlsEHPB0
 {
     [ComVisible(true)]
-    [GuidAttribute("0765AB56-7112-457A-83B3-F7E0B3E36EEE")]
+    [GuidAttribute(CDisplayMain.ClassId)]
     public class CDisplayMain : CDiagDisplayGeneric
     {
         public CDisplayMain()
