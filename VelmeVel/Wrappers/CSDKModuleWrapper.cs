@@ -251,7 +251,7 @@ namespace VelmeVel.Wrappers
             object objReturn = null;
             try
             {
-                objReturn = (object)_MainSDKModule.GetModuleKey();
+                objReturn = _MainSDKModule.GetModuleKey();
             }
             catch (Exception)
             {
