@@ -119,19 +119,19 @@ namespace VelmeVel
                     // execute our call
                     if (_ControlToInvoke is Control)
                     {
-                        Control LabelModule = ((Control)_ControlToInvoke);
+                        Control CurrentControl = ((Control)_ControlToInvoke);
                         // Without a window handle there is no thread to post to; the handle is
                         // not created here, which would bind it to the calling thread.
-                        if (LabelModule.IsHandleCreated)
+                        if (CurrentControl.IsHandleCreated)
                         {
                             // BeginInvoke posts the call and returns at once, so the callback runs
                             // later, after this method has returned, and its exceptions are not
                             // caught here.
-                            if ((LabelModule.InvokeRequired == true))
+                            if ((CurrentControl.InvokeRequired == true))
                             {
                                 bContinue = false;
                                 object[] aobjEventArgs = new object[2] { hHandle, strCurrentLabel };
-                                LabelModule.BeginInvoke(new delUpdate(_MainLabelModuleCB.Update), aobjEventArgs);
+                                CurrentControl.BeginInvoke(new delUpdate(_MainLabelModuleCB.Update), aobjEventArgs);
                             }
 
                         }
@@ -162,12 +162,12 @@ namespace VelmeVel
                 {
                     if (_ControlToInvoke is Control)
                     {
-                        Control LabelModule = ((Control)_ControlToInvoke);
-                        if (LabelModule.IsHandleCreated)
+                        Control CurrentControl = ((Control)_ControlToInvoke);
+                        if (CurrentControl.IsHandleCreated)
                         {
-                            if ((LabelModule.InvokeRequired == true))
+                            if ((CurrentControl.InvokeRequired == true))
                             {
-                                LabelModule.BeginInvoke(new delReleaseLabelModule(_MainLabelModuleCB.ReleaseLabelModule));
+                                CurrentControl.BeginInvoke(new delReleaseLabelModule(_MainLabelModuleCB.ReleaseLabelModule));
                                 bContinue = false;
                             }
                         }
@@ -193,8 +193,8 @@ namespace VelmeVel
             if (job is CJobUpdateLabelModule)
             {
                 bExecutionDone = true;
-                CJobUpdateLabelModule JobUpdateSDK = (CJobUpdateLabelModule)job;
-                _MainLabelModuleCB.Update(JobUpdateSDK.hHandle, JobUpdateSDK.CurrentLabel);
+                CJobUpdateLabelModule JobUpdateLabelModule = (CJobUpdateLabelModule)job;
+                _MainLabelModuleCB.Update(JobUpdateLabelModule.hHandle, JobUpdateLabelModule.CurrentLabel);
             }
             return bExecutionDone;
         }
