@@ -13,7 +13,7 @@ namespace VelmeVel
     {
         private enum enumLabelModuleObserver
         {
-            Tooltip,
+            Label,
             HelpFile,
             HelpTopic,
         }
@@ -55,7 +55,7 @@ namespace VelmeVel
         private string _strVariableNameForLabel = null;
         private string _strVariableNameForToolTip = null;
 
-        private int _iTooltipObserverHandle = _ciInvalidHandler;
+        private int _iLabelObserverHandle = _ciInvalidHandler;
         private int _iHelpFileObserverHandle = _ciInvalidHandler;
         private int _iHelpTopicObserverHandle = _ciInvalidHandler;
 
@@ -337,9 +337,7 @@ namespace VelmeVel
             // back to an enum member; any other value hits the assert and is ignored.
             switch ((enumLabelModuleObserver)hHandle)
             {
-                // The member named Tooltip carries the link caption: the observation started for
-                // it sets the link text, not the tooltip.
-                case CWBaseGUILinkLabel.enumLabelModuleObserver.Tooltip:
+                case CWBaseGUILinkLabel.enumLabelModuleObserver.Label:
                     UpdateLabel(ref strCurrentLabel);
                     _ctrlLinkLabel.Text = strCurrentLabel;
                     break;
@@ -380,8 +378,8 @@ namespace VelmeVel
                     _strVariableNameForLabel,
                     _strCurrentLanguage,
                     _cstrGlobalScope,
-                    (int)CWBaseGUILinkLabel.enumLabelModuleObserver.Tooltip,
-                    out _iTooltipObserverHandle);
+                    (int)CWBaseGUILinkLabel.enumLabelModuleObserver.Label,
+                    out _iLabelObserverHandle);
 
                 // get help filename and topic
                 ISDKLabelModule2 pSDKLabelModule2 = _SDKLabelModule as ISDKLabelModule2;
@@ -421,10 +419,10 @@ namespace VelmeVel
         {
             if (_SDKLabelModule != null)
             {
-                if (_iTooltipObserverHandle != _ciInvalidHandler)
+                if (_iLabelObserverHandle != _ciInvalidHandler)
                 {
-                    _SDKLabelModule.StopObservation(_iTooltipObserverHandle);
-                    _iTooltipObserverHandle = _ciInvalidHandler;
+                    _SDKLabelModule.StopObservation(_iLabelObserverHandle);
+                    _iLabelObserverHandle = _ciInvalidHandler;
                 }
                 if (_iHelpFileObserverHandle != _ciInvalidHandler)
                 {
