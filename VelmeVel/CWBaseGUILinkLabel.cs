@@ -42,8 +42,8 @@ namespace VelmeVel
         private const string _cstrComponentIdToolTip = @"CWBaseGUIToolTip";
         private const string _cstrComponentIdLinkLabel = @"CWBaseGUILinkLabel";
 
-        private const string _cstrRegExpression1 = @"^(.*)_\d+\s*$"; // removes the index at the end of sdk variables
-        private const string _cstrRegExpression2 = @"$1";
+        private const string _cstrRegExpressionVariableIndex = @"^(.*)_\d+\s*$"; // removes the index at the end of sdk variables
+        private const string _cstrRegReplacementVariableName = @"$1";
 
         private CWBaseSDKControl _ParentControl = null;
         private ISDKManager _SDKManager = null;
@@ -280,7 +280,7 @@ namespace VelmeVel
                         {
                             // form the URL: filename#topic
                             // remove the index from the SDK variable, so only the real name is left
-                            string strArgumentTopic = Regex.Replace(_strHelpTopic, _cstrRegExpression1, _cstrRegExpression2);
+                            string strArgumentTopic = Regex.Replace(_strHelpTopic, _cstrRegExpressionVariableIndex, _cstrRegReplacementVariableName);
                             strArgument = strHelpPathFileName + _cstrDefaultTopicSeparator + strArgumentTopic;
                         }
                     }
