@@ -174,7 +174,7 @@ namespace VelmeVel
                                                               m_ParameterName, 
                                                               CurrentLanguage,
                                                               m_Scope,
-                                                              0,
+                                                              (int)obsData.ObserverType,
                                                               out lHandle ) == 0 )
                         {
                             obsData.Handle = lHandle; 
