@@ -13,7 +13,7 @@ namespace VelmeVel
     {
         private enum enumLabelModuleObserver
         {
-            Tooltip,
+            Label,
             HelpFile,
             HelpTopic,
         }
@@ -42,8 +42,8 @@ namespace VelmeVel
         private const string _cstrComponentIdToolTip = @"CWBaseGUIToolTip";
         private const string _cstrComponentIdLinkLabel = @"CWBaseGUILinkLabel";
 
-        private const string _cstrRegExpression1 = @"^(.*)_\d+\s*$"; // removes the index at the end of sdk variables
-        private const string _cstrRegExpression2 = @"$1";
+        private const string _cstrRegExpressionVariableIndex = @"^(.*)_\d+\s*$"; // removes the index at the end of sdk variables
+        private const string _cstrRegReplacementVariableName = @"$1";
 
         private CWBaseSDKControl _ParentControl = null;
         private ISDKManager _SDKManager = null;
@@ -55,7 +55,7 @@ namespace VelmeVel
         private string _strVariableNameForLabel = null;
         private string _strVariableNameForToolTip = null;
 
-        private int _iTooltipObserverHandle = _ciInvalidHandler;
+        private int _iLabelObserverHandle = _ciInvalidHandler;
         private int _iHelpFileObserverHandle = _ciInvalidHandler;
         private int _iHelpTopicObserverHandle = _ciInvalidHandler;
 
@@ -280,7 +280,7 @@ namespace VelmeVel
                         {
                             // form the URL: filename#topic
                             // remove the index from the SDK variable, so only the real name is left
-                            string strArgumentTopic = Regex.Replace(_strHelpTopic, _cstrRegExpression1, _cstrRegExpression2);
+                            string strArgumentTopic = Regex.Replace(_strHelpTopic, _cstrRegExpressionVariableIndex, _cstrRegReplacementVariableName);
                             strArgument = strHelpPathFileName + _cstrDefaultTopicSeparator + strArgumentTopic;
                         }
                     }
@@ -337,9 +337,7 @@ namespace VelmeVel
             // back to an enum member; any other value hits the assert and is ignored.
             switch ((enumLabelModuleObserver)hHandle)
             {
-                // The member named Tooltip carries the link caption: the observation started for
-                // it sets the link text, not the tooltip.
-                case CWBaseGUILinkLabel.enumLabelModuleObserver.Tooltip:
+                case CWBaseGUILinkLabel.enumLabelModuleObserver.Label:
                     UpdateLabel(ref strCurrentLabel);
                     _ctrlLinkLabel.Text = strCurrentLabel;
                     break;
@@ -380,8 +378,8 @@ namespace VelmeVel
                     _strVariableNameForLabel,
                     _strCurrentLanguage,
                     _cstrGlobalScope,
-                    (int)CWBaseGUILinkLabel.enumLabelModuleObserver.Tooltip,
-                    out _iTooltipObserverHandle);
+                    (int)CWBaseGUILinkLabel.enumLabelModuleObserver.Label,
+                    out _iLabelObserverHandle);
 
                 // get help filename and topic
                 ISDKLabelModule2 pSDKLabelModule2 = _SDKLabelModule as ISDKLabelModule2;
@@ -421,10 +419,10 @@ namespace VelmeVel
         {
             if (_SDKLabelModule != null)
             {
-                if (_iTooltipObserverHandle != _ciInvalidHandler)
+                if (_iLabelObserverHandle != _ciInvalidHandler)
                 {
-                    _SDKLabelModule.StopObservation(_iTooltipObserverHandle);
-                    _iTooltipObserverHandle = _ciInvalidHandler;
+                    _SDKLabelModule.StopObservation(_iLabelObserverHandle);
+                    _iLabelObserverHandle = _ciInvalidHandler;
                 }
                 if (_iHelpFileObserverHandle != _ciInvalidHandler)
                 {
