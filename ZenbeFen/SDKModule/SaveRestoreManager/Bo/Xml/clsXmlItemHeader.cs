@@ -48,12 +48,12 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 		{
 			string strTemplate = CSTRHEADERTEMPLATE;
 
-			strTemplate = strTemplate.Replace("$CompMode$", SecurityElement.Escape("1"));
+			strTemplate = strTemplate.Replace("$CompMode$", SecurityElement.Escape(Consts.CSTRCOMPMODE));
 			strTemplate = strTemplate.Replace("$DateTime$", SecurityElement.Escape(DateTime.Now.ToString()));
 			strTemplate = strTemplate.Replace("$DataSetIdent$", "0");
 			strTemplate = strTemplate.Replace("$UserComment$", "");
 			strTemplate = strTemplate.Replace("$SystemTag$", SecurityElement.Escape(dataset.DeviceTag));
-			if ((VelmeVel.CWBaseSDKControl.enUserLevel)4==dataset.UserLevel)
+			if (VelmeVel.CWBaseSDKControl.enUserLevel.enAdministrator==dataset.UserLevel)
 			{
 				strTemplate = strTemplate.Replace("$AdminRights$", "1");
 			}
