@@ -41,9 +41,9 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 		{
 			string		sXmLContent = CVARIABLETEMPLATE;
 			string		sValid = "";
-			Int64		i64Value = 0;
-			Int64		i64Time = 0;
-			Int64		i64Date = 0;
+			Int64		i64Day = 0;
+			Int64		i64Month = 0;
+			Int64		i64Year = 0;
 			Int64		i64Datetime = 0;
 			TypeConverter	conv = null;
 			enumExportType	exporttype = enumExportType.val_Unknown;
@@ -330,11 +330,11 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 					case enumSDKVariableType.SDK_VARIABLE_TYPE_EDD_DATE:
 					{
 						i64Datetime = Convert.ToInt64(value);
-						i64Date = i64Datetime & 0xFF;
-						i64Date += 1900;
-						i64Time = (i64Datetime >> 8) & 0xFF;
-						i64Value = (i64Datetime >> 16) & 0xFF;
-						sDisplayValue = SingleSprintf("%02d", i64Value) + "." + SingleSprintf("%02d", i64Time) + "." + SingleSprintf("%04d", i64Date);
+						i64Year = i64Datetime & 0xFF;
+						i64Year += 1900;
+						i64Month = (i64Datetime >> 8) & 0xFF;
+						i64Day = (i64Datetime >> 16) & 0xFF;
+						sDisplayValue = SingleSprintf("%02d", i64Day) + "." + SingleSprintf("%02d", i64Month) + "." + SingleSprintf("%04d", i64Year);
 						break;
 					}
 					// The display shows one asterisk per character instead of the content, while
