@@ -383,7 +383,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 		/// </summary>
 		private string SingleSprintf(string format, object val)
 		{
-			bool	bError = false;
+			bool	bSuccess = false;
 			string	outStr = "";
 
 			// The pattern is anchored and has eight groups, so a match splits into ten parts: an
@@ -392,9 +392,9 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 				"^( *)%([ \\-+0#]*)(\\d*)(\\.*)(\\d*)([lhI64]*)(\\w\\w*)( *)$");					  
 			if(tokens!=null && tokens.Length==10)
 			{
-				// bError is set to true here and means success; the default case below turns it
+				// bSuccess is set to true here; the default case below turns it
 				// back to false for an unknown conversion letter.
-				bError=true;
+				bSuccess=true;
 				string beforeFormat = tokens[1];
 				string flags        = tokens[2];
 				string width        = tokens[3];
@@ -557,17 +557,17 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 						break;
 					}
 					default:
-						bError=false;
+						bSuccess=false;
 						break;
 				}
-				if(bError)
+				if(bSuccess)
 				{
 					// The spaces captured before and after the specifier are put back around the
 					// result.
 					outStr = beforeFormat + outStr + afterFormat;
 				}
 			}
-			if(!bError)
+			if(!bSuccess)
 			{
 				outStr = val.ToString() + " (format?(" + format + ")";
 			}
