@@ -945,7 +945,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container
 			// adding skipstep moves to the next step. In Save mode, stepping forward from step 2
 			// adds 2 and goes straight to step 4, which skips step 3. Reordering or inserting VAR
 			// members between the step values would break this arithmetic.
-			ShowWizardDisplay((VAR)m_ActiveDisplay + skipstep, true);
+			ShowWizardDisplay(m_ActiveDisplay + skipstep, true);
 		}
 
 		private void btBack_Click(object sender, System.EventArgs e)
@@ -960,7 +960,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container
 			// lands on step 2, so the skipped step 3 is skipped on the way back as well. Passing
 			// false for updatedata means the page being left is not sent InactivateControl when
 			// moving backwards.
-			ShowWizardDisplay((VAR)m_ActiveDisplay - skipstep, false);
+			ShowWizardDisplay(m_ActiveDisplay - skipstep, false);
 		}
 
 		private void btStart_Click(object sender, System.EventArgs e)
