@@ -689,16 +689,16 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container
 
 		private void UpdateButtonState()
 		{
-			bool saveactive = m_Dataset.SaveRestoreActiveState == enumSaveRestoreActiveState.Inactive;
+			bool saverestoreinactive = m_Dataset.SaveRestoreActiveState == enumSaveRestoreActiveState.Inactive;
 			bool isfirstpage = m_ActiveDisplay == VAR.DisplayWizardStep1;
 
 			// Next, Save and Restore need the active page to report ready and no transfer to be
 			// running. Back only needs no transfer to be running, and it is never enabled on the
 			// first page.
-			btNext.Handling = m_ReadyFlag && saveactive ? enumHandling.Enable : enumHandling.Disable;
-			btSave.Handling = m_ReadyFlag && saveactive ? enumHandling.Enable : enumHandling.Disable;
-			btRestore.Handling = m_ReadyFlag && saveactive ? enumHandling.Enable : enumHandling.Disable;
-			btBack.Handling = saveactive && !isfirstpage ? enumHandling.Enable : enumHandling.Disable;
+			btNext.Handling = m_ReadyFlag && saverestoreinactive ? enumHandling.Enable : enumHandling.Disable;
+			btSave.Handling = m_ReadyFlag && saverestoreinactive ? enumHandling.Enable : enumHandling.Disable;
+			btRestore.Handling = m_ReadyFlag && saverestoreinactive ? enumHandling.Enable : enumHandling.Disable;
+			btBack.Handling = saverestoreinactive && !isfirstpage ? enumHandling.Enable : enumHandling.Disable;
 		}
 		#endregion
 
