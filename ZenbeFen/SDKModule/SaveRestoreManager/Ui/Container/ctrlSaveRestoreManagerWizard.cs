@@ -1141,8 +1141,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container
 			{
 				if (this.InvokeRequired)
 				{
-					DoOnUpdateDelegate d = new DoOnUpdateDelegate(DoOnUpdate);
-					this.BeginInvoke(d, new object[]{iVariable, enObserver, newValue});
+					this.BeginInvoke(new DoOnUpdateDelegate(DoOnUpdate), new object[]{iVariable, enObserver, newValue});
 				}
 				else
 				{

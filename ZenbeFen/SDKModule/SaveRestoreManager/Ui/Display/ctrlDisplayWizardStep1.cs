@@ -412,8 +412,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display {
 			// to the UI thread asynchronously.
 			if(IsDisposed)	{ return; }
 			if(InvokeRequired)	{
-				OnLabelObserverUpdateDelegate _d = new OnLabelObserverUpdateDelegate(OnLabelObserverUpdate);
-				BeginInvoke(_d, new object [] { iVariable, enObserver, newValue });
+				BeginInvoke(new OnLabelObserverUpdateDelegate(OnLabelObserverUpdate), new object [] { iVariable, enObserver, newValue });
 				return;
 			}
 			// An id other than the two stored ones changes no text but still refreshes the header.
