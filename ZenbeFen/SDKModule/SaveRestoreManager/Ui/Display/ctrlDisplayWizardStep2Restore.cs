@@ -95,7 +95,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			// btSelect
 			// 
 			this.btSelect.AccessType = SDKTYPELIBLib.enumSDKAccessType.SDKAccessType_AlwaysWriteable;
-			this.btSelect.LabelUsage = default(CWGuiControls.enumSDKLabelUsage);
+			this.btSelect.LabelUsage = CWGuiControls.enumSDKLabelUsage.NONE;
 			this.btSelect.Location = new System.Drawing.Point(316, 16);
 			this.btSelect.Name = "btSelect";
 			this.btSelect.OnlyLabelObserver = true;
@@ -120,8 +120,8 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			// lblFileFilter
 			// 
 			this.lblFileFilter.AccessType = SDKTYPELIBLib.enumSDKAccessType.SDKAccessType_AlwaysWriteable;
-			this.lblFileFilter.LabelType = default(CWGuiControls.GenericControl.EnumBaseLabelType);
-			this.lblFileFilter.LabelUsage = default(CWGuiControls.enumSDKLabelUsage);
+			this.lblFileFilter.LabelType = CWGuiControls.GenericControl.EnumBaseLabelType.NONE;
+			this.lblFileFilter.LabelUsage = CWGuiControls.enumSDKLabelUsage.NONE;
 			this.lblFileFilter.Location = new System.Drawing.Point(12, 224);
 			this.lblFileFilter.Name = "lblFileFilter";
 			this.lblFileFilter.OnlyLabelObserver = true;
@@ -133,14 +133,14 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			this.lblFileFilter.UseValidity = false;
 			this.lblFileFilter.VariableName = "";
 			this.lblFileFilter.Visible = false;
-			this.lblFileFilter.WriteValueMode = default(CWGuiControls.enumWriteValueMode);
+			this.lblFileFilter.WriteValueMode = CWGuiControls.enumWriteValueMode.WRITEVALUE;
 			// 
 			// lblHint
 			// 
 			this.lblHint.AccessType = SDKTYPELIBLib.enumSDKAccessType.SDKAccessType_AlwaysWriteable;
 			this.lblHint.ForeColor = System.Drawing.Color.Red;
-			this.lblHint.LabelType = default(CWGuiControls.GenericControl.EnumBaseLabelType);
-			this.lblHint.LabelUsage = default(CWGuiControls.enumSDKLabelUsage);
+			this.lblHint.LabelType = CWGuiControls.GenericControl.EnumBaseLabelType.NONE;
+			this.lblHint.LabelUsage = CWGuiControls.enumSDKLabelUsage.NONE;
 			this.lblHint.Location = new System.Drawing.Point(16, 12);
 			this.lblHint.Name = "lblHint";
 			this.lblHint.OnlyLabelObserver = true;
@@ -151,13 +151,13 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			this.lblHint.UseMnemonic = false;
 			this.lblHint.UseValidity = false;
 			this.lblHint.VariableName = "";
-			this.lblHint.WriteValueMode = default(CWGuiControls.enumWriteValueMode);
+			this.lblHint.WriteValueMode = CWGuiControls.enumWriteValueMode.WRITEVALUE;
 			// 
 			// lblFileAndPath
 			// 
 			this.lblFileAndPath.AccessType = SDKTYPELIBLib.enumSDKAccessType.SDKAccessType_AlwaysWriteable;
-			this.lblFileAndPath.LabelType = default(CWGuiControls.GenericControl.EnumBaseLabelType);
-			this.lblFileAndPath.LabelUsage = default(CWGuiControls.enumSDKLabelUsage);
+			this.lblFileAndPath.LabelType = CWGuiControls.GenericControl.EnumBaseLabelType.NONE;
+			this.lblFileAndPath.LabelUsage = CWGuiControls.enumSDKLabelUsage.NONE;
 			this.lblFileAndPath.Location = new System.Drawing.Point(12, 244);
 			this.lblFileAndPath.Name = "lblFileAndPath";
 			this.lblFileAndPath.OnlyLabelObserver = true;
@@ -168,7 +168,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			this.lblFileAndPath.UseValidity = true;
 			this.lblFileAndPath.VariableName = "";
 			this.lblFileAndPath.Visible = false;
-			this.lblFileAndPath.WriteValueMode = default(CWGuiControls.enumWriteValueMode);
+			this.lblFileAndPath.WriteValueMode = CWGuiControls.enumWriteValueMode.WRITEVALUE;
 			// 
 			// ctrlDisplayWizardStep2Restore
 			// 

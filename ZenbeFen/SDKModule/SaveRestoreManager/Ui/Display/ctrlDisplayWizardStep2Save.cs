@@ -71,7 +71,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			// btSaveAs
 			// 
 			this.btSaveAs.AccessType = SDKTYPELIBLib.enumSDKAccessType.SDKAccessType_AlwaysWriteable;
-			this.btSaveAs.LabelUsage = default(CWGuiControls.enumSDKLabelUsage);
+			this.btSaveAs.LabelUsage = CWGuiControls.enumSDKLabelUsage.NONE;
 			this.btSaveAs.Location = new System.Drawing.Point(316, 16);
 			this.btSaveAs.Name = "btSaveAs";
 			this.btSaveAs.OnlyLabelObserver = true;
@@ -95,8 +95,8 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			// lblFileFilter
 			// 
 			this.lblFileFilter.AccessType = SDKTYPELIBLib.enumSDKAccessType.SDKAccessType_AlwaysWriteable;
-			this.lblFileFilter.LabelType = default(CWGuiControls.GenericControl.EnumBaseLabelType);
-			this.lblFileFilter.LabelUsage = default(CWGuiControls.enumSDKLabelUsage);
+			this.lblFileFilter.LabelType = CWGuiControls.GenericControl.EnumBaseLabelType.NONE;
+			this.lblFileFilter.LabelUsage = CWGuiControls.enumSDKLabelUsage.NONE;
 			this.lblFileFilter.Location = new System.Drawing.Point(12, 224);
 			this.lblFileFilter.Name = "lblFileFilter";
 			this.lblFileFilter.OnlyLabelObserver = true;
@@ -108,13 +108,13 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			this.lblFileFilter.UseValidity = false;
 			this.lblFileFilter.VariableName = "";
 			this.lblFileFilter.Visible = false;
-			this.lblFileFilter.WriteValueMode = default(CWGuiControls.enumWriteValueMode);
+			this.lblFileFilter.WriteValueMode = CWGuiControls.enumWriteValueMode.WRITEVALUE;
 			// 
 			// lblFileAndPath
 			// 
 			this.lblFileAndPath.AccessType = SDKTYPELIBLib.enumSDKAccessType.SDKAccessType_AlwaysWriteable;
-			this.lblFileAndPath.LabelType = default(CWGuiControls.GenericControl.EnumBaseLabelType);
-			this.lblFileAndPath.LabelUsage = default(CWGuiControls.enumSDKLabelUsage);
+			this.lblFileAndPath.LabelType = CWGuiControls.GenericControl.EnumBaseLabelType.NONE;
+			this.lblFileAndPath.LabelUsage = CWGuiControls.enumSDKLabelUsage.NONE;
 			this.lblFileAndPath.Location = new System.Drawing.Point(12, 240);
 			this.lblFileAndPath.Name = "lblFileAndPath";
 			this.lblFileAndPath.OnlyLabelObserver = true;
@@ -125,7 +125,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Display
 			this.lblFileAndPath.UseValidity = true;
 			this.lblFileAndPath.VariableName = "";
 			this.lblFileAndPath.Visible = false;
-			this.lblFileAndPath.WriteValueMode = default(CWGuiControls.enumWriteValueMode);
+			this.lblFileAndPath.WriteValueMode = CWGuiControls.enumWriteValueMode.WRITEVALUE;
 			// 
 			// ctrlDisplayWizardStep2Save
 			// 
