@@ -281,15 +281,15 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 			//parameter enum convert
 			string label = newValue.ToString();
 			string enumValue = null;
-			string enx = ""; 
+			string enumEntry = ""; 
 			m_Export.SaveRestoreWizard.ComponentManager.RemoveComponent(m_SDKVariableId.ToString());
 			// Convert the enum
 			while (label != "")
 			{
-				enx = clsToolFunctions.NextString(ref label, "|");
-				if (m_ParameterValue.ToString() == clsToolFunctions.NextString(ref enx, "="))
+				enumEntry = clsToolFunctions.NextString(ref label, "|");
+				if (m_ParameterValue.ToString() == clsToolFunctions.NextString(ref enumEntry, "="))
 				{
-					enumValue = enx;
+					enumValue = enumEntry;
 					break;
 				}
 			}
