@@ -395,10 +395,10 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 			if (success == true)
 			{
 				//popup Download finished
-				ISDKUserInteraction iuf = SaveRestoreWizard.SDKManager as ISDKUserInteraction;
-				if (iuf != null)
+				ISDKUserInteraction user = SaveRestoreWizard.SDKManager as ISDKUserInteraction;
+				if (user != null)
 				{
-                    iuf.MessageBox(SaveRestoreWizard.MsgTitle, SaveRestoreWizard.MsgDownloadFinished, enumSDKMessageBoxTypes.SDK_MSGBOX_INFORMATION, enumSDKMessageBoxButtonGroup.SDK_MSGBOX_BUTTON_OK, enumSDKMessageBoxButton.SDK_MSGBOX_BUTTON_NONE);
+                    user.MessageBox(SaveRestoreWizard.MsgTitle, SaveRestoreWizard.MsgDownloadFinished, enumSDKMessageBoxTypes.SDK_MSGBOX_INFORMATION, enumSDKMessageBoxButtonGroup.SDK_MSGBOX_BUTTON_OK, enumSDKMessageBoxButton.SDK_MSGBOX_BUTTON_NONE);
 				}				
 				StartNewState(enumImportState.FinishedSuccess);
 			}
