@@ -216,7 +216,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 					{
 						m_ImportMenuItem = new clsImportMenuItem(paravalue, this);
 						m_ImportMenuItem.OnMenuItemFinished +=new DelegateOnMenuItemFinished(OnMenuItemFinished);
-						if (m_ImportMenuItem.StartExport() == false)
+						if (m_ImportMenuItem.StartImport() == false)
 						{
 							// A failed start of an item is also skipped, not failed; only a
 							// failure reported through the callback aborts the import.

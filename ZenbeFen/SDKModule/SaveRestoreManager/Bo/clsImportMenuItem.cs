@@ -39,7 +39,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
             return base.Dispose(disposing);
         }
 
-        public bool StartExport()
+        public bool StartImport()
         {
             bool bReturn = false;
     
