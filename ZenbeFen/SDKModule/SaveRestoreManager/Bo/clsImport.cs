@@ -216,7 +216,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 					{
 						m_ImportMenuItem = new clsImportMenuItem(paravalue, this);
 						m_ImportMenuItem.OnMenuItemFinished +=new DelegateOnMenuItemFinished(OnMenuItemFinished);
-						if (m_ImportMenuItem.StartExport() == false)
+						if (m_ImportMenuItem.StartImport() == false)
 						{
 							// A failed start of an item is also skipped, not failed; only a
 							// failure reported through the callback aborts the import.
@@ -395,10 +395,10 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo
 			if (success == true)
 			{
 				//popup Download finished
-				ISDKUserInteraction iuf = SaveRestoreWizard.SDKManager as ISDKUserInteraction;
-				if (iuf != null)
+				ISDKUserInteraction user = SaveRestoreWizard.SDKManager as ISDKUserInteraction;
+				if (user != null)
 				{
-                    iuf.MessageBox(SaveRestoreWizard.MsgTitle, SaveRestoreWizard.MsgDownloadFinished, enumSDKMessageBoxTypes.SDK_MSGBOX_INFORMATION, enumSDKMessageBoxButtonGroup.SDK_MSGBOX_BUTTON_OK, enumSDKMessageBoxButton.SDK_MSGBOX_BUTTON_NONE);
+                    user.MessageBox(SaveRestoreWizard.MsgTitle, SaveRestoreWizard.MsgDownloadFinished, enumSDKMessageBoxTypes.SDK_MSGBOX_INFORMATION, enumSDKMessageBoxButtonGroup.SDK_MSGBOX_BUTTON_OK, enumSDKMessageBoxButton.SDK_MSGBOX_BUTTON_NONE);
 				}				
 				StartNewState(enumImportState.FinishedSuccess);
 			}

@@ -689,16 +689,16 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container
 
 		private void UpdateButtonState()
 		{
-			bool saveactive = m_Dataset.SaveRestoreActiveState == enumSaveRestoreActiveState.Inactive;
+			bool saverestoreinactive = m_Dataset.SaveRestoreActiveState == enumSaveRestoreActiveState.Inactive;
 			bool isfirstpage = m_ActiveDisplay == VAR.DisplayWizardStep1;
 
 			// Next, Save and Restore need the active page to report ready and no transfer to be
 			// running. Back only needs no transfer to be running, and it is never enabled on the
 			// first page.
-			btNext.Handling = m_ReadyFlag && saveactive ? enumHandling.Enable : enumHandling.Disable;
-			btSave.Handling = m_ReadyFlag && saveactive ? enumHandling.Enable : enumHandling.Disable;
-			btRestore.Handling = m_ReadyFlag && saveactive ? enumHandling.Enable : enumHandling.Disable;
-			btBack.Handling = saveactive && !isfirstpage ? enumHandling.Enable : enumHandling.Disable;
+			btNext.Handling = m_ReadyFlag && saverestoreinactive ? enumHandling.Enable : enumHandling.Disable;
+			btSave.Handling = m_ReadyFlag && saverestoreinactive ? enumHandling.Enable : enumHandling.Disable;
+			btRestore.Handling = m_ReadyFlag && saverestoreinactive ? enumHandling.Enable : enumHandling.Disable;
+			btBack.Handling = saverestoreinactive && !isfirstpage ? enumHandling.Enable : enumHandling.Disable;
 		}
 		#endregion
 
@@ -945,7 +945,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container
 			// adding skipstep moves to the next step. In Save mode, stepping forward from step 2
 			// adds 2 and goes straight to step 4, which skips step 3. Reordering or inserting VAR
 			// members between the step values would break this arithmetic.
-			ShowWizardDisplay((VAR)m_ActiveDisplay + skipstep, true);
+			ShowWizardDisplay(m_ActiveDisplay + skipstep, true);
 		}
 
 		private void btBack_Click(object sender, System.EventArgs e)
@@ -960,7 +960,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container
 			// lands on step 2, so the skipped step 3 is skipped on the way back as well. Passing
 			// false for updatedata means the page being left is not sent InactivateControl when
 			// moving backwards.
-			ShowWizardDisplay((VAR)m_ActiveDisplay - skipstep, false);
+			ShowWizardDisplay(m_ActiveDisplay - skipstep, false);
 		}
 
 		private void btStart_Click(object sender, System.EventArgs e)
@@ -1141,8 +1141,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Ui.Container
 			{
 				if (this.InvokeRequired)
 				{
-					DoOnUpdateDelegate d = new DoOnUpdateDelegate(DoOnUpdate);
-					this.BeginInvoke(d, new object[]{iVariable, enObserver, newValue});
+					this.BeginInvoke(new DoOnUpdateDelegate(DoOnUpdate), new object[]{iVariable, enObserver, newValue});
 				}
 				else
 				{
