@@ -1198,7 +1198,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
 
                     if (item.MenuItemType != enumMenuItemType.Variable)
                     {
-                        gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, (Image)imageListState.Images[CSTATE_EQUAL]);
+                        gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[CSTATE_EQUAL]);
                     }
                 }
 
@@ -1243,7 +1243,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
 
                         // The state value also indexes imageListState: 1 is the equal symbol and 0
                         // is the unequal symbol.
-                        gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, (Image)imageListState.Images[modelchanged]);
+                        gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[modelchanged]);
                     }
                     else
                     {
@@ -1255,14 +1255,14 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                             // absolutes level
                             parentlevel = gridData.Rows[i + 1].Node.Level;
 
-                            gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, (Image)imageListState.Images[parentmodelchanged]);
+                            gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[parentmodelchanged]);
                             // look for parents level
 
                             for (int j = i - 1; j >= 0; j--)
                             {
                                 if (gridData.Rows[j + 1].Node.Level < parentlevel)
                                 {
-                                    gridData.SetCellImage(j + 1, gridData.Cols[CCOL_MENU].Index, (Image)imageListState.Images[parentmodelchanged]);
+                                    gridData.SetCellImage(j + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[parentmodelchanged]);
                                     parentlevel = gridData.Rows[j + 1].Node.Level;
                                 }
                             }
