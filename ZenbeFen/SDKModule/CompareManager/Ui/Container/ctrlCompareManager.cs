@@ -1067,8 +1067,8 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
 
         private void FillTable(int comparemode)
         {
-            int modelchanged = 1;           // Flag, on model changed
-            int parentmodelchanged = 1;     // Parentflag , on Modelchanged
+            int modelchanged = CSTATE_EQUAL;           // Flag, on model changed
+            int parentmodelchanged = CSTATE_EQUAL;     // Parentflag , on Modelchanged
             int parentlevel = 0;            // used for hierachical status display
             int currenttreelevel = 0;
             int dataset = 0;
@@ -1221,22 +1221,22 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                         // result is reset to equal.
                         if (currenttreelevel != item.TreeLevel)
                         {
-                            parentmodelchanged = 1;
+                            parentmodelchanged = CSTATE_EQUAL;
                             currenttreelevel = item.TreeLevel;
                         }
 
                         if (item.EqualDatasets())
                         {
-                            modelchanged = 1;
+                            modelchanged = CSTATE_EQUAL;
                         }
                         else
                         {
-                            modelchanged = 0;
+                            modelchanged = CSTATE_UNEQUAL;
                         }
 
                         // Once a variable in the group differs, the value stays 0. Later equal
                         // variables of the same group cannot reset it to 1.
-                        if (parentmodelchanged == 1)
+                        if (parentmodelchanged == CSTATE_EQUAL)
                         {
                             parentmodelchanged = modelchanged;
                         }
@@ -1250,7 +1250,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                         // The menu row gets the unequal symbol, and so does each earlier row whose
                         // node level is lower than the last one found. This walks up the chain of
                         // ancestors without marking siblings.
-                        if (parentmodelchanged == 0)
+                        if (parentmodelchanged == CSTATE_UNEQUAL)
                         {
                             // absolutes level
                             parentlevel = gridData.Rows[i + 1].Node.Level;
@@ -1269,7 +1269,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                         }
                         // After a menu row the collection starts over, so the next group above is
                         // judged on its own variables.
-                        parentmodelchanged = 1;
+                        parentmodelchanged = CSTATE_EQUAL;
                         currenttreelevel = item.TreeLevel;
                     }
                 }
