@@ -1067,8 +1067,8 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
 
         private void FillTable(int comparemode)
         {
-            int modelchanged = CSTATE_EQUAL;           // Flag, on model changed
-            int parentmodelchanged = CSTATE_EQUAL;     // Parentflag , on Modelchanged
+            int itemstate = CSTATE_EQUAL;           // Flag, on model changed
+            int parentstate = CSTATE_EQUAL;     // Parentflag , on Modelchanged
             int parentlevel = 0;            // used for hierachical status display
             int currenttreelevel = 0;
             int dataset = 0;
@@ -1205,7 +1205,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                 // Anzeigen falls Unterschiede vorhanden sind
                 currenttreelevel = -1;
                 // The walk runs bottom-up, so the variables of a menu are seen before the menu row
-                // itself. parentmodelchanged collects whether all variables just below the next
+                // itself. parentstate collects whether all variables just below the next
                 // menu row are equal (1) or any differs (0).
                 for (int i = array.Count - 1; i >= 0; i--)
                 {
@@ -1221,55 +1221,55 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                         // result is reset to equal.
                         if (currenttreelevel != item.TreeLevel)
                         {
-                            parentmodelchanged = CSTATE_EQUAL;
+                            parentstate = CSTATE_EQUAL;
                             currenttreelevel = item.TreeLevel;
                         }
 
                         if (item.EqualDatasets())
                         {
-                            modelchanged = CSTATE_EQUAL;
+                            itemstate = CSTATE_EQUAL;
                         }
                         else
                         {
-                            modelchanged = CSTATE_UNEQUAL;
+                            itemstate = CSTATE_UNEQUAL;
                         }
 
                         // Once a variable in the group differs, the value stays 0. Later equal
                         // variables of the same group cannot reset it to 1.
-                        if (parentmodelchanged == CSTATE_EQUAL)
+                        if (parentstate == CSTATE_EQUAL)
                         {
-                            parentmodelchanged = modelchanged;
+                            parentstate = itemstate;
                         }
 
                         // The state value also indexes imageListState: 1 is the equal symbol and 0
                         // is the unequal symbol.
-                        gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[modelchanged]);
+                        gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[itemstate]);
                     }
                     else
                     {
                         // The menu row gets the unequal symbol, and so does each earlier row whose
                         // node level is lower than the last one found. This walks up the chain of
                         // ancestors without marking siblings.
-                        if (parentmodelchanged == CSTATE_UNEQUAL)
+                        if (parentstate == CSTATE_UNEQUAL)
                         {
                             // absolutes level
                             parentlevel = gridData.Rows[i + 1].Node.Level;
 
-                            gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[parentmodelchanged]);
+                            gridData.SetCellImage(i + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[parentstate]);
                             // look for parents level
 
                             for (int j = i - 1; j >= 0; j--)
                             {
                                 if (gridData.Rows[j + 1].Node.Level < parentlevel)
                                 {
-                                    gridData.SetCellImage(j + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[parentmodelchanged]);
+                                    gridData.SetCellImage(j + 1, gridData.Cols[CCOL_MENU].Index, imageListState.Images[parentstate]);
                                     parentlevel = gridData.Rows[j + 1].Node.Level;
                                 }
                             }
                         }
                         // After a menu row the collection starts over, so the next group above is
                         // judged on its own variables.
-                        parentmodelchanged = CSTATE_EQUAL;
+                        parentstate = CSTATE_EQUAL;
                         currenttreelevel = item.TreeLevel;
                     }
                 }
