@@ -1473,21 +1473,21 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
 			try{
 				// Both object ids must resolve and SDKProcessing must exist. Otherwise nothing is
 				// written, and the result is false.
-				ISDKDDObjectID enMenu = null;
-				enMenu = this.SDKManager.GetObjectID(enAccessType, strMenu);
-				ISDKDDObjectID enVariable = this.SDKManager.GetObjectID(enAccessType, strVariable);
+				ISDKDDObjectID objMenu = null;
+				objMenu = this.SDKManager.GetObjectID(enAccessType, strMenu);
+				ISDKDDObjectID objVariable = this.SDKManager.GetObjectID(enAccessType, strVariable);
 
-				if ( enMenu != null &&
-					enVariable != null &&
+				if ( objMenu != null &&
+					objVariable != null &&
 					this.SDKProcessing != null)
 				{
 					// The value is written through the full menu sequence: start, enter, execute,
 					// exit object, exit menu.
-					this.SDKProcessing.StartMenu(enMenu, null);
-					this.SDKProcessing.EnterMenuObject(enMenu, enVariable, null);
-					this.SDKProcessing.ExecuteMenuObject(enMenu,enVariable, oValue, status);
-					this.SDKProcessing.ExitMenuObject(enMenu, enVariable, null);
-					this.SDKProcessing.ExitMenu(enMenu, null);
+					this.SDKProcessing.StartMenu(objMenu, null);
+					this.SDKProcessing.EnterMenuObject(objMenu, objVariable, null);
+					this.SDKProcessing.ExecuteMenuObject(objMenu,objVariable, oValue, status);
+					this.SDKProcessing.ExitMenuObject(objMenu, objVariable, null);
+					this.SDKProcessing.ExitMenu(objMenu, null);
 
 					bResult = true;
 				}
