@@ -790,15 +790,15 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
         /// </summary>
         private void AddObserver(int id, IXPComponent comp)
         {
-            string s = id.ToString();
-            m_SdkIdList.Add(s);
-            ComponentManager.AddComponent(s, comp);
+            string key = id.ToString();
+            m_SdkIdList.Add(key);
+            ComponentManager.AddComponent(key, comp);
 
         }
 
         private void SetCompareMode()
         {
-            object v = 0L;
+            object value = 0L;
             string s1 = "";
             string s2 = "";
 
@@ -814,9 +814,9 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                 m_Dataset.Dataset2FileValidationState = enumLoadFileValidationState.NoFile;
             }
 
-            cmbCompareMode.GetValue(ref v);
+            cmbCompareMode.GetValue(ref value);
             // The combo value is stored as an object and converted to the enum through an int.
-            m_Dataset.CompareMode = (enumCompareMode)Convert.ToInt32(v);
+            m_Dataset.CompareMode = (enumCompareMode)Convert.ToInt32(value);
             btDataset1SelectFile.Visible = false;
             btDataset2SelectFile.Visible = false;
 
@@ -929,31 +929,31 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
             // The button is enabled only after the menu has loaded and while no compare is
             // running. Each mode then also needs its sources: files that are set, or an online
             // connection.
-            bool b = m_MenuLoaded && !m_CompareActive;
-            if (b)
+            bool enable = m_MenuLoaded && !m_CompareActive;
+            if (enable)
             {
                 m_Connected = (connectstate == enumSDKConnectionState.ONLINE);
                 switch (m_Dataset.CompareMode)
                 {
                     case enumCompareMode.FileFile:
-                        b = m_Dataset.Dataset1FileName != "" && m_Dataset.Dataset2FileName != "";
+                        enable = m_Dataset.Dataset1FileName != "" && m_Dataset.Dataset2FileName != "";
                         break;
 
                     case enumCompareMode.OnlineFile:
-                        b = m_Connected && m_Dataset.Dataset2FileName != "";
+                        enable = m_Connected && m_Dataset.Dataset2FileName != "";
                         break;
 
                     case enumCompareMode.OfflineOnline:
-                        b = m_Connected;
+                        enable = m_Connected;
                         break;
 
                     default:
-    					b = m_Dataset.Dataset2FileName != "";
+    					enable = m_Dataset.Dataset2FileName != "";
 	    				break;
                 }
             }
 
-            btCompare.Handling = b ? enumHandling.Enabled : enumHandling.Disabled;
+            btCompare.Handling = enable ? enumHandling.Enabled : enumHandling.Disabled;
 
 			// Only one hint is shown at a time. In file/file mode, an error in the first file
 			// takes priority over the second, and in online/file mode, a file error takes priority
@@ -1007,19 +1007,19 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
 
         private void UpdateFilenane(Label label, string filename)
         {
-            string s = "";
-            string f = "";
+            string text = "";
+            string name = "";
 
 			// The tooltip keeps the full path, because the label may show only a shortened file
 			// name.
 			toolTip.SetToolTip(label, filename);
 
             // Originaldateiname avon ohne Path
-            f = Path.GetFileName(filename);
-            s = f;
+            name = Path.GetFileName(filename);
+            text = name;
 
             // Dateiname auf Labelbreite kürzen
-            if (s.Length > 8)
+            if (text.Length > 8)
             {
                 Graphics gr;
                 SizeF size;
@@ -1027,28 +1027,28 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                 gr = CreateGraphics();
 
                 // dateiname ist zu lang
-                while (s.Length > 8)
+                while (text.Length > 8)
                 {
                     // Akutelle Größe ermitteln
-                    if (s.Length == f.Length)
+                    if (text.Length == name.Length)
                     {
                         // The ellipsis only counts toward the width once a part of the name has
                         // been removed.
-                        size = gr.MeasureString(s, Font);
+                        size = gr.MeasureString(text, Font);
                     }
                     else
                     {
-                        size = gr.MeasureString(s + "...", Font);
+                        size = gr.MeasureString(text + "...", Font);
                     }
 
                     // The 8 pixels leave a margin inside the label border.
                     if (size.Width <= (float)label.Width - 8)
                     {
-                        if (s.Length > 8 && s.Length < f.Length)
+                        if (text.Length > 8 && text.Length < name.Length)
                         {
                             // The removed middle is marked by inserting " ... " where the cut was
                             // made.
-                            s = s.Substring(0, s.Length / 2) + " ... " + s.Substring(s.Length / 2);
+                            text = text.Substring(0, text.Length / 2) + " ... " + text.Substring(text.Length / 2);
                         }
 
                         break;
@@ -1056,13 +1056,13 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                     // This cuts three characters from the middle on each round. For example, a
                     // name of length 20 keeps characters 0 to 8 and 12 onward, giving length 17.
                     // The loop stops at 8 characters even if the name still does not fit.
-                    s = s.Substring(0, s.Length / 2 - 1) + s.Substring(s.Length / 2 + 2);
+                    text = text.Substring(0, text.Length / 2 - 1) + text.Substring(text.Length / 2 + 2);
                 }
 
                 gr.Dispose();
                 gr = null;
             }
-            label.Text = s;
+            label.Text = text;
         }
 
         private void FillTable(int comparemode)
@@ -1073,7 +1073,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
             int currenttreelevel = 0;
             int dataset = 0;
             bool fillgrid = false;
-            string s = "";
+            string column = "";
             clsVariableItemArray array = m_Dataset.VariableItemArray;
             clsVariableItem item = null;
             Row r;
@@ -1104,12 +1104,12 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
             {
                 if (comparemode == 0)
                 {
-                    s = CCOL_DATASET1;
+                    column = CCOL_DATASET1;
                     dataset = 0;
                 }
                 else
                 {
-                    s = CCOL_DATASET2;
+                    column = CCOL_DATASET2;
                     dataset = 1;
                 }
 
@@ -1122,7 +1122,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                     {
                         r = gridData.Rows[i + 1];
 
-                        r[s] = item.DisplayValue(dataset);
+                        r[column] = item.DisplayValue(dataset);
                     }
                 }
                 gridData.ResumeLayout();
@@ -1641,9 +1641,9 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
             dialog.RestoreDirectory = true;
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                string s = dialog.FileName;
+                string filename = dialog.FileName;
 
-                if (s != "")
+                if (filename != "")
                 {
                     bool rc = true;
                     if (m_ReaderDataset1 != null)
@@ -1651,7 +1651,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                         m_ReaderDataset1.Dispose();
                         m_ReaderDataset1 = null;
                     }
-                    m_ReaderDataset1 = new clsDataReader(s);
+                    m_ReaderDataset1 = new clsDataReader(filename);
                     // Each check runs only if the previous one passed. If the load fails, no state
                     // is set, so the state stays NoFile.
                     if (!m_ReaderDataset1.LoadFile())
@@ -1704,12 +1704,12 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                         // compare button stays disabled for that side.
                         m_ReaderDataset1.Dispose();
                         m_ReaderDataset1 = null;
-                        s = "";
+                        filename = "";
                     }
                 }
-                m_Dataset.Dataset1FileName = s;
+                m_Dataset.Dataset1FileName = filename;
                 UpdateFilenane(lblDataset1File, m_Dataset.Dataset1FileName);
-                if (s != "")
+                if (filename != "")
                 {
                     lblDataset1File.BringToFront();
                 }
@@ -1745,9 +1745,9 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
             dialog.RestoreDirectory = true;
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                string s = dialog.FileName;
+                string filename = dialog.FileName;
 
-                if (s != "")
+                if (filename != "")
                 {
                     bool rc = true;
                     if (m_ReaderDataset2 != null)
@@ -1755,7 +1755,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                         m_ReaderDataset2.Dispose();
                         m_ReaderDataset2 = null;
                     }
-                    m_ReaderDataset2 = new clsDataReader(s);
+                    m_ReaderDataset2 = new clsDataReader(filename);
                     if (!m_ReaderDataset2.LoadFile())
                     {
                         rc = false;
@@ -1810,12 +1810,12 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                         // A rejected second file is released, and its name is cleared.
                         m_ReaderDataset2.Dispose();
                         m_ReaderDataset2 = null;
-                        s = "";
+                        filename = "";
                     }
                 }
-                m_Dataset.Dataset2FileName = s;
+                m_Dataset.Dataset2FileName = filename;
                 UpdateFilenane(lblDataset2File, m_Dataset.Dataset2FileName);
-                if (s != "")
+                if (filename != "")
                 {
                     lblDataset2File.BringToFront();
                 }
