@@ -15,7 +15,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk
   [System.Runtime.InteropServices.ComVisible(false)] 
   public class clsUnitConverter : clsBaseClass, IXPObserverCallback, IXPLabelModuleObserverCallback
   {
-    internal event DelegateOnMenuLoaded OnConversionDone;
+    internal event DelegateOnConversionDone OnConversionDone;
 
     private string m_UnitEnumVariable = "";
     private string m_UnitVariable = "";

@@ -1165,11 +1165,11 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
                                                      m_Configuration.ParameterUnitEnumVariable,
                                                      m_Configuration.ParameterUnitVariable,
                                                      array);
-                    converter.OnConversionDone += new DelegateOnMenuLoaded(OnConversionDone);
+                    converter.OnConversionDone += new DelegateOnConversionDone(OnConversionDone);
                     if (!converter.StartConversion())
                     {
                         fillgrid = true;
-                        converter.OnConversionDone -= new DelegateOnMenuLoaded(OnConversionDone);
+                        converter.OnConversionDone -= new DelegateOnConversionDone(OnConversionDone);
                     }
                 }
             }
@@ -1934,7 +1934,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
             clsUnitConverter converter = source as clsUnitConverter;
             if (converter != null)
             {
-                converter.OnConversionDone -= new DelegateOnMenuLoaded(OnConversionDone);
+                converter.OnConversionDone -= new DelegateOnConversionDone(OnConversionDone);
             }
             FillTable(2);
         }
