@@ -137,21 +137,21 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk
     public void OnUpdate(int iVariable, enumLabelModuleObserverType enObserver, object newValue)
     {
       string scurrent="";
-      string sunit="";
+      string sindex="";
       string value=newValue.ToString();
       m_ComponentManager.RemoveComponent(m_SDKVariableId.ToString());
       m_UnitHash = new Hashtable();
-      // The text is parsed as "name=index" pairs separated by "|". Example: "m=1|ft=2" maps m to 1
+      // The text is parsed as "index=name" pairs separated by "|". Example: "1=m|2=ft" maps m to 1
       // and ft to 2. Duplicate names or non-numeric indices are dropped.
       while ( value!="")
       {
         scurrent=clsToolFunctions.NextString(ref value,"|");
         if(scurrent!="")
         {
-          sunit=clsToolFunctions.NextString(ref scurrent,"=");
+          sindex=clsToolFunctions.NextString(ref scurrent,"=");
           try
           {
-            this.m_UnitHash.Add(scurrent, Convert.ToInt32(sunit));
+            this.m_UnitHash.Add(scurrent, Convert.ToInt32(sindex));
           }
           catch(Exception)
           {
