@@ -50,18 +50,18 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo {
 
         #region Methods
         public override void Start() {
-            bool bFinished = false;
+            bool bSuccess = false;
             lock (m_CurrentIndexLock) {
                 // Only starts from the idle state. A second Start while running does nothing.
                 if (m_CurrentIndex == -1) {
                     m_CurrentIndex = 0;
-                    bFinished = true;
+                    bSuccess = true;
                 }
             }
-            if (bFinished) {
-                bFinished = ReadNextVariable();
+            if (bSuccess) {
+                bSuccess = ReadNextVariable();
             }
-            if (!bFinished) {
+            if (!bSuccess) {
                 if (OnDataReaderFinished != null) {
                     OnDataReaderFinished(this, false);
                 }
@@ -94,11 +94,11 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo {
         }
 
         private bool ReadNextVariable() {
-            bool bFinished = false;
+            bool bSuccess = false;
             int iCurrentIndex = -1;
             lock (m_CurrentIndexLock) {
-                bFinished = m_CurrentIndex >= 0;
-                if (bFinished) {
+                bSuccess = m_CurrentIndex >= 0;
+                if (bSuccess) {
                     iCurrentIndex = m_CurrentIndex;
                     // Once the index passes the end it is reset to -1. The extra call with index
                     // == Count reports completion exactly once.
@@ -114,24 +114,24 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo {
                     if (OnDataReaderFinished != null) {
                         OnDataReaderFinished(this, true);
                     }
-                    bFinished = true;
+                    bSuccess = true;
                 } else {
-                    clsVariableItem c = Dataset.VariableItemArray[iCurrentIndex];
+                    clsVariableItem item = Dataset.VariableItemArray[iCurrentIndex];
                     if (OnProgressIncrement != null) {
                         // Each item adds 40/Count percent, so the whole read covers 40 of the
                         // progress range. With 8 items each step is 5.
                         OnProgressIncrement(this, 40.0F / Dataset.VariableItemArray.Count);
                     }
-                    if (c.MenuItemType == enumMenuItemType.Variable) {
+                    if (item.MenuItemType == enumMenuItemType.Variable) {
                         lock (m_SDKVariableIdLock) {
                             m_SDKVariableId = SDKComponentObserverDesc.GetNextId();
                             m_ParameterSet = 0;
-                            bFinished = m_ComponentManager.AddComponent(m_SDKVariableId.ToString(), new CWSingleObserver(m_ParameterAccessType, c.Id, this, m_SDKVariableId,
+                            bSuccess = m_ComponentManager.AddComponent(m_SDKVariableId.ToString(), new CWSingleObserver(m_ParameterAccessType, item.Id, this, m_SDKVariableId,
                                 enumSDKStdAttributeObserver.enum_StdAttributeDataReadActual,
 enumSDKStdAttributeObserver.enum_StdAttributeUnitString
                                 ));
                         }
-                        if (!bFinished) {
+                        if (!bSuccess) {
                             // The observer could not be registered: the reader is idle again.
                             lock (m_CurrentIndexLock) {
                                 m_CurrentIndex = -1;
@@ -140,11 +140,11 @@ enumSDKStdAttributeObserver.enum_StdAttributeUnitString
                     } else {
                         // Non-variable items are skipped by recursion. A long run of menus deepens
                         // the call stack.
-                        bFinished = ReadNextVariable();
+                        bSuccess = ReadNextVariable();
                     }
                 }
             }
-            return bFinished;
+            return bSuccess;
         }
         #endregion
 
@@ -167,16 +167,16 @@ enumSDKStdAttributeObserver.enum_StdAttributeUnitString
                 // The value is stored only after both the value and the unit bits (mask 0x3) have
                 // arrived.
                 if (m_ParameterSet >= 0x3) {
-                    int iVariableIndex = 0;
+                    int iID = 0;
                     lock (m_SDKVariableIdLock) {
-                        iVariableIndex = m_SDKVariableId;
+                        iID = m_SDKVariableId;
                         m_SDKVariableId = 0;
                     }
-                    clsVariableItem c = Dataset.VariableItemArray[iCurrentIndex];
-                    if (iVariableIndex != 0) {
-                        m_ComponentManager.RemoveComponent(iVariableIndex.ToString());
+                    clsVariableItem item = Dataset.VariableItemArray[iCurrentIndex];
+                    if (iID != 0) {
+                        m_ComponentManager.RemoveComponent(iID.ToString());
                     }
-                    c.SetValue(CompareDataSet, m_ParameterValue, m_ParameterUnit);
+                    item.SetValue(CompareDataSet, m_ParameterValue, m_ParameterUnit);
                     if (!this.ReadNextVariable()) {
                         if (OnDataReaderFinished != null) {
                             OnDataReaderFinished(this, false);
