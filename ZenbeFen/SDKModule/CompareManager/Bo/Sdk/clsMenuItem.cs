@@ -1,4 +1,5 @@
 using System;
+using SDKTYPELIBLib;
 
 namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk
 {
@@ -34,15 +35,15 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk
 		public clsMenuItem(Array menu, int index)
 		{
       m_Id=Convert.ToString(menu.GetValue(index,0));
-      switch(Convert.ToInt32(menu.GetValue(index,2)))
+      switch((enumPanelVariableVarieties)Convert.ToInt32(menu.GetValue(index,2)))
       {
-        case 0:
+        case enumPanelVariableVarieties.VARIABLE:
           m_MenuItemType=enumMenuItemType.Variable;
           break;
-        case 1:
+        case enumPanelVariableVarieties.APP_FUNCTION:
           m_MenuItemType=enumMenuItemType.Method;
           break;
-        case 2:
+        case enumPanelVariableVarieties.APP_MENU:
           m_MenuItemType=enumMenuItemType.Menu;
           break;
         default:
