@@ -82,7 +82,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Sdk {
 
         private int m_SDKVariableId = 0;
         private byte m_ParameterSet = 0;
-        private enumSDKVariableType m_ParameterVariableType = (enumSDKVariableType)0;
+        private enumSDKVariableType m_ParameterVariableType = enumSDKVariableType.SDK_VARIABLE_TYPE_UNKNOWN;
         private string m_ParameterItemData = "";
         private string m_ParameterFormatString = "";
 
