@@ -151,19 +151,19 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Data
         if(m_DefaultPath=="")
         {
           string filepath="";
-          int ryhr = 0;
+          int hr = 0;
           StringBuilder pszPathOut = new StringBuilder(260);
           try
           {
-            ryhr=SHGetFolderPath(IntPtr.Zero, CSIDL_COMMON_DOCUMENTS, IntPtr.Zero, 0, pszPathOut);
+            hr=SHGetFolderPath(IntPtr.Zero, CSIDL_COMMON_DOCUMENTS, IntPtr.Zero, 0, pszPathOut);
           }
           catch
           {
-            ryhr=-1;
+            hr=-1;
           }
           // If the shell call fails or throws, the path falls back to the root of drive C. The
           // export subfolder is appended in both cases.
-          if(ryhr==0)
+          if(hr==0)
           {
             filepath = pszPathOut.ToString();
           }
