@@ -75,7 +75,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Data
     {
       if (element.HasAttribute(attribute))
       {
-        value = ((XmlNode)element.Attributes[attribute]).Value;
+        value = element.Attributes[attribute].Value;
       }
     }
 
@@ -84,7 +84,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Data
       if (element.HasAttribute(attribute))
       {
         // Only "1", after trimming, gives true. "true", "yes" or "2" all give false.
-        value = (((XmlNode)element.Attributes[attribute]).Value.Trim()=="1");
+        value = (element.Attributes[attribute].Value.Trim()=="1");
       }
     }
 
@@ -95,7 +95,7 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Data
         try
         {
           // A value that does not parse as an integer is ignored and the previous value is kept.
-          value = Convert.ToInt32(((XmlNode)element.Attributes[attribute]).Value);
+          value = Convert.ToInt32(element.Attributes[attribute].Value);
         }
         catch
         {
