@@ -60,23 +60,23 @@ namespace ZenbeFen.SDKModule.CompareManager.Bo.Xml {
                 m_Valid = (bool)converter.ConvertFromInvariantString(parameterelement.Attributes["Validity"].Value);
             }
             XmlElement xe;
-            bool b;
-            enumExportType e;
+            bool known;
+            enumExportType exporttype;
             // Every child whose element name matches an enumExportType name (ignoring case) sets
             // the value. When several match, the last one wins. Unknown names are skipped.
             foreach (XmlNode n in parameterelement.ChildNodes) {
                 xe = null;
                 xe = n as XmlElement;
                 if (xe != null) {
-                    b = true;
-                    e = enumExportType.val_Unknown;
+                    known = true;
+                    exporttype = enumExportType.val_Unknown;
                     try {
-                        e = (enumExportType)Enum.Parse(typeof(enumExportType), xe.Name, true);
+                        exporttype = (enumExportType)Enum.Parse(typeof(enumExportType), xe.Name, true);
                     } catch {
-                        b = false;
+                        known = false;
                     }
-                    if (b) {
-                        switch (e) {
+                    if (known) {
+                        switch (exporttype) {
                             case enumExportType.val_EDDDate:
                                 converter = TypeDescriptor.GetConverter(typeof(double));
                                 break;
