@@ -428,7 +428,7 @@ namespace ZenbeFen.SDKModule.SaveRestoreManager.Bo.Xml
 							// 4294967295.
 							outArg = 0xFFFFFFFF + outArg + 1;
 						}
-						val = (object)outArg;
+						val = outArg;
 						goto case "d";
 					}
 					case "i":
