@@ -300,6 +300,7 @@ namespace Tests
             cm.Compare(false);
             cm.Click(strState);
             Assert.True(Support.Until(() => cm.Usable));
+            Assert.True(cm.F<Panel>("panelOnlineWarning").Visible);
             Assert.Equal(new string[] { "4.5 m", "", Unequal }, new string[] { cm.Cell("Full calibration", 0), cm.Cell("Full calibration", 1), cm.Mark("Failsafe mode") });
             Assert.NotEqual("100%", cm.F<Label>("lblProgress").Text);
 

@@ -930,9 +930,9 @@ namespace ZenbeFen.SDKModule.CompareManager.Ui.Container
             // running. Each mode then also needs its sources: files that are set, or an online
             // connection.
             bool enable = m_MenuLoaded && !m_CompareActive;
+            m_Connected = (connectstate == enumSDKConnectionState.ONLINE);
             if (enable)
             {
-                m_Connected = (connectstate == enumSDKConnectionState.ONLINE);
                 switch (m_Dataset.CompareMode)
                 {
                     case enumCompareMode.FileFile:
